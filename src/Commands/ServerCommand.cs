@@ -1,0 +1,100 @@
+using RalneRex.Collaborator.Api;
+using RalneRex.Collaborator.SDK;
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.IO.Compression;
+using System.Security.Cryptography;
+namespace RalneRex.Collaborator.Commands
+{
+    /// <summary>
+    /// Gives server commands the shared server instance, plus helpers for hashing and zipping
+    /// upload content.
+    /// </summary>
+    public abstract class ServerCommand : BaseCommand
+    {
+        private IServer _server;
+
+        public ServerCommand()
+        {
+            _server = Api.Server.Instance;
+        }
+
+        protected IServer Server { get { return _server; } }
+        protected ICommandExecutor CommandExecutor { get { return Server.CommandExecutor; } }
+        protected ISessionInfo SessionInfo { get { return Server.SessionInfo; } }
+
+        protected string GetMD5HashFromFile(string fileName)
+        {
+            String result = string.Empty;
+            using (var md5 = MD5.Create())
+            {
+                if (string.IsNullOrEmpty(fileName))
+                {
+                    // A null or empty name hashes zero bytes, which gives the name of the
+                    // empty-file entry that is always added to the zip.
+                    result = BitConverter.ToString(md5.ComputeHash(new byte[0])).Replace("-", String.Empty);
+                }
+                else
+                {
+                    using (var stream = File.OpenRead(fileName))
+                    {
+                        result = BitConverter.ToString(md5.ComputeHash(stream)).Replace("-", String.Empty);
+                    }
+                }
+            }
+            // Lowercase hex without dashes; this is the form used both as the zip entry name and
+            // in version.md5.
+            return result.ToLower();
+        }
+
+        protected void CreateZipArchive(string zipFileName, Dictionary<string, string> files, IProgressMonitor progressMonitor)
+        {
+            using (var storeZipArchive = ZipFile.Open(zipFileName, ZipArchiveMode.Create))
+            {
+                foreach (var file in files)
+                {
+                    if (progressMonitor != null && progressMonitor.HasCanceled)
+                    {
+                        // Returning from inside the using still disposes the archive, so a
+                        // cancelled run leaves a partial zip on disk.
+                        return;
+                    }
+
+                    storeZipArchive.CreateEntryFromFile(file.Value, file.Key);
+                }
+
+                // Always add empty file
+                var md5 = GetMD5HashFromFile(null);
+                // The empty entry is skipped when an empty file is already in the set, since a zip
+                // must not hold two entries with the same name.
+                if (!files.ContainsKey(md5))
+                {
+                    storeZipArchive.CreateEntry(md5);
+                }
+            }
+        }
+
+        protected string GetTempZipArchiveName()
+        {
+            string tempPath = Path.GetTempPath();
+            // A new GUID per call keeps concurrent uploads from sharing an archive file.
+            string tempFileName = string.Format("store-{0}.zip", Guid.NewGuid().ToString());
+            return Path.Combine(tempPath, tempFileName);
+        }
+
+        protected override void Dispose(bool disposing)
+        {
+            if (isDisposed)
+            {
+                return;
+            }
+            
+            if(disposing)
+            {
+                base.Dispose(true);
+                _server = null;
+            }
+        }
+    }
+}

@@ -4,7 +4,6 @@ using System.Management;
 using System.Reflection;
 using System.Runtime.InteropServices;
 using System.Windows;
-using Microsoft.Expression.Interactivity.Layout;
 using Microsoft.VisualStudio;
 using Microsoft.VisualStudio.PlatformUI;
 using Microsoft.VisualStudio.Shell;

@@ -34,7 +34,7 @@ namespace RalneRex.Collaborator.ReviewExplorer {
 			_retryConnectCommandLinkData = new CommandLinkData(0, Resources.c_cl_text_RetryConnect,
 																Resources.c_cl_notes_RetryConnect,
 																_retryConnectCommand);
-			EnvironmentOptions options = OptionsManager.Instance.EnvironmentOptions;
+			IEnvironmentOptions options = OptionsManager.Instance.EnvironmentOptions;
 		}
 		#endregion
 

@@ -27,8 +27,10 @@ namespace RalneRex.Collaborator.VisualStudio.Controls.DeveloperPanel
                 if (_developerPanelViewModel == null)
                 {
                     _developerPanelViewModel = new DeveloperPanelViewModel();
-                    // The options page is requested on first creation; its result is discarded.
-                    CollaboratorPackage.Instance.GetDialogPage<OptionsViewPage>();
+                    // The saved view options are applied on first creation.
+                    OptionsViewPage viewPage = CollaboratorPackage.Instance.GetDialogPage<OptionsViewPage>();
+                    _developerPanelViewModel.SetShowFullPath(viewPage.ShowFullPath);
+                    _developerPanelViewModel.SetSkipEmptyFilesProperty(viewPage.SkipEmptyFiles);
                 }
 
                 return _developerPanelViewModel;

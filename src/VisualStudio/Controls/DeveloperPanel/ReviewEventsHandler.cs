@@ -4,10 +4,7 @@ namespace RalneRex.Collaborator.VisualStudio.Controls.DeveloperPanel
     {
         static ReviewEventsHandler _reviewEventsHandler;
 
-        /// <summary>
-        /// Instance property, not static, so reaching it needs an existing object.
-        /// </summary>
-        public ReviewEventsHandler Instance
+        public static ReviewEventsHandler Instance
         {
             get
             {

@@ -10,7 +10,10 @@ using Microsoft.VisualStudio.Shell;
 using Microsoft.VisualStudio.Shell.Interop;
 using RalneRex.Collaborator.Commands;
 using RalneRex.Collaborator.ReviewExplorer;
+using RalneRex.Collaborator.SCM.RTC;
 using RalneRex.Collaborator.SDK;
+using RalneRex.Collaborator.VisualStudio;
+using RalneRex.Collaborator.VisualStudio.Controls.CodeEditor;
 using RalneRex.Collaborator.VisualStudio.Controls.DeveloperPanel;
 using RalneRex.Collaborator.VisualStudio.Options;
 using RalneRex.Collaborator.VisualStudio.Options.Scm;
@@ -69,6 +72,9 @@ namespace RalneRex.Collaborator
                         Transient = false,
                         DocumentLikeTool = true
                       )]
+
+    // The developer panel, opened by its command and kept across sessions.
+    [ProvideToolWindow(typeof(DeveloperPanelWindow))]
 
     #endregion
 
@@ -148,6 +154,76 @@ namespace RalneRex.Collaborator
 
             ((IServiceContainer)this).AddService(typeof(SReviewSummaryWindowManager), 
                 CreateReviewSummaryWindowService, true);
+        }
+
+        /////////////////////////////////////////////////////////////////////////////
+        // Called by the shell once the package is sited: applies the saved options, registers
+        // the menu commands and subscribes to the shell's events.
+        /////////////////////////////////////////////////////////////////////////////
+        protected override void Initialize()
+        {
+            base.Initialize();
+
+            InitializeDefaultServerCredentials();
+
+            var commandService = GetService(typeof(IMenuCommandService)) as OleMenuCommandService;
+            if (commandService != null)
+            {
+                AddMenuCommand(commandService, GuidList.guidRalneRex_VisualStudioAddinCmdSet,
+                    (int)VSCollaboratorConstants.cmdCollaboratorWnd, ShowReviewExplorer);
+                AddMenuCommand(commandService, GuidList.guid_OpenCollaboratorDeveloperWindow,
+                    (int)VSCollaboratorConstants.cmdCollaboratorDeveloperWnd, ShowDeveloperWindow);
+
+                Guid menuGroup = GuidList.collaborator_vs_toolbar_menu_group;
+                AddMenuCommand(commandService, menuGroup,
+                    VSCollaboratorConstants.collaborator_menu_add_materials_command_id, MainMenuHandler.AddMaterials_Handler);
+                AddMenuCommand(commandService, menuGroup,
+                    VSCollaboratorConstants.collaborator_menu_show_scm_options_command_id, MainMenuHandler.ShowScmOptions_Handler);
+                AddMenuCommand(commandService, menuGroup,
+                    VSCollaboratorConstants.collaborator_menu_launch_configuration_dialog_command_id, MainMenuHandler.ShowConfigurationDialog_Handler);
+                AddMenuCommand(commandService, menuGroup,
+                    VSCollaboratorConstants.collaborator_menu_show_tool_window_command_id, MainMenuHandler.ShowToolWindow_Handler);
+
+                Guid editorGroup = GuidList.codeEditor_collaborator_group;
+                AddMenuCommand(commandService, editorGroup,
+                    VSCollaboratorConstants.codeEditor_collaborator_addDefect_id, CodeEditorPopupMenuHandler.AddDefect_Handler)
+                    .BeforeQueryStatus += CodeEditorPopupMenuHandler.MenuCommand_BeforeQueryStatusHandler;
+                AddMenuCommand(commandService, editorGroup,
+                    VSCollaboratorConstants.codeEditor_collaborator_addComment_id, CodeEditorPopupMenuHandler.AddComment_Handler)
+                    .BeforeQueryStatus += CodeEditorPopupMenuHandler.MenuCommand_BeforeQueryStatusHandler;
+                AddMenuCommand(commandService, editorGroup,
+                    VSCollaboratorConstants.codeEditor_collaborator_openCollaboratorFile_id, CodeEditorPopupMenuHandler.OpenCollaboratorFile_Handler)
+                    .BeforeQueryStatus += CodeEditorPopupMenuHandler.MenuCommand_BeforeQueryStatusHandler;
+                AddMenuCommand(commandService, editorGroup,
+                    VSCollaboratorConstants.codeEditor_collaborator_openUserFile_id, CodeEditorPopupMenuHandler.OpenSolutionFile_Handler)
+                    .BeforeQueryStatus += CodeEditorPopupMenuHandler.MenuCommand_BeforeQueryStatusHandler;
+            }
+
+            VSColorTheme.ThemeChanged += VSColorTheme_ThemeChanged;
+
+            _solution = GetService(typeof(SVsSolution)) as IVsSolution;
+            if (_solution != null)
+            {
+                _solutionEventsHandler = new SolutionEventsHandler();
+                _solution.AdviseSolutionEvents(_solutionEventsHandler, out _solutionEventsCookie);
+            }
+
+            // The events object is kept in a field: the shell stops raising events on it once it
+            // is collected.
+            var dte = GetService(typeof(EnvDTE.DTE)) as EnvDTE.DTE;
+            if (dte != null)
+            {
+                _windowEvents = dte.Events.WindowEvents;
+                _windowEvents.WindowActivated += RtcUtils.WindowEvents_WindowActivated;
+            }
+        }
+
+        private static OleMenuCommand AddMenuCommand(OleMenuCommandService commandService, Guid commandGroup,
+                                                     int commandId, EventHandler handler)
+        {
+            var command = new OleMenuCommand(handler, new CommandID(commandGroup, commandId));
+            commandService.AddCommand(command);
+            return command;
         }
 
         // Must match the version in InstalledProductRegistration and VsClientInformation.
@@ -470,5 +546,6 @@ namespace RalneRex.Collaborator
 
         private SolutionEventsHandler _solutionEventsHandler;
         private uint _solutionEventsCookie;
+        private EnvDTE.WindowEvents _windowEvents;
     }
 }

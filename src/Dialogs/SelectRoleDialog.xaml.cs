@@ -101,3 +101,33 @@ namespace RalneRex.Collaborator.Dialogs
         public string RoleName { get; set; }
     }
 }
+
+namespace RalneRex.Collaborator.Dialogs
+{
+	/// <summary>
+	/// Lets the user pick one role of the review's template; OK closes it with a true result and
+	/// SelectRoleDialogViewModel.Result gives the role.
+	/// </summary>
+	public partial class SelectRoleDialog : System.IDisposable
+	{
+		public SelectRoleDialog()
+		{
+			this.InitializeComponent();
+			WindowStartupLocation = System.Windows.WindowStartupLocation.CenterOwner;
+		}
+
+		public void Dispose()
+		{
+			System.IDisposable viewModel = DataContext as System.IDisposable;
+			if(viewModel != null)
+			{
+				viewModel.Dispose();
+			}
+		}
+
+		void OkButton_Click(object sender, System.Windows.RoutedEventArgs e)
+		{
+			DialogResult = true;
+		}
+	}
+}

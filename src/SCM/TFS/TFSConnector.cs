@@ -4,7 +4,6 @@ using System.IO;
 using System.Linq;
 using System.Net;
 using Microsoft.TeamFoundation.Client;
-using Microsoft.TeamFoundation.Framework.Client;
 using Microsoft.TeamFoundation.Framework.Common;
 using Microsoft.TeamFoundation.VersionControl.Client;
 using RalneRex.Collaborator.Api.Log;

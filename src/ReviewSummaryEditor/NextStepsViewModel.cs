@@ -737,10 +737,9 @@ namespace RalneRex.Collaborator.ReviewSummaryEditor
 
         private void UpdateSummaryReviewModel()
         {
-            // Refreshes the data model at index 0 of the summary window manager instead of only
-            // this view model, so the whole summary reflects the signature result.
-            IReviewSummaryWindowManager reviewWindowModel = Microsoft.VisualStudio.Shell.Package.GetGlobalService(typeof(SReviewSummaryWindowManager)) as IReviewSummaryWindowManager;
-            reviewWindowModel.GetReviewDataModel(0).Invalidate();
+            // Refreshes this review's data model, which every view of the summary shares, so the
+            // whole summary reflects the signature result.
+            DataModel.Invalidate();
         }
 
         public void SignReview()

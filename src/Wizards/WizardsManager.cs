@@ -241,9 +241,10 @@ namespace RalneRex.Collaborator.Wizards
 
             wizard.AddStepProvider(stepProvider);
 
+            bool result;
             try
             {
-                var result = wizard.Execute();
+                result = wizard.Execute();
                 // Completion is recorded and saved only when the wizard finishes successfully.
                 if (result)
                 {
@@ -257,9 +258,8 @@ namespace RalneRex.Collaborator.Wizards
                 wizard.Dispose();
             }
 
-            // Returns true even if the user cancels; only a failure to create the wizard returns
-            // false.
-            return true;
+            // False when the user cancels, so Get Started is offered again next time.
+            return result;
         }
     }
 }

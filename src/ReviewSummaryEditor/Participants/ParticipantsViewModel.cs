@@ -711,14 +711,14 @@ namespace RalneRex.Collaborator.ReviewSummaryEditor.Participants
 			if (EmailEnabled == false)
 				return;
 
-			// This warns about an empty address but does not return, so the mail link is still
-			// built after the warning.
+			// Without an address there is nobody to mail: the user is told and nothing is opened.
 			if (string.IsNullOrEmpty(Email))
 			{
 				MessageBox.Show(string.Format(Resources.c_error_UnableToSendEmail, ParticipantName),
 					Resources.c_title_Generic,
 					MessageBoxButton.OK,
 					MessageBoxImage.Error);
+				return;
 			}
 
 			var mailer = new MailToURLBuilder(Email);

@@ -22,10 +22,10 @@ namespace RalneRex.Collaborator.SDK.Wizard
 			_applyEvent = new AutoResetEvent(false);
 			_cancelEvent = new AutoResetEvent(false);
 
-			// The page must get the events before the wait starts, because only the page signals
-			// them.
-			CollaboratorPackage.Instance.ShowOptionPage(typeof(T));
+			// The page must get the events before it is shown, because showing it is modal and
+			// only the page signals them when it closes.
 			((BaseWaitableOptionsPage)CollaboratorPackage.Instance.GetDialogPage<T>()).SetEvents(_applyEvent, _cancelEvent);
+			CollaboratorPackage.Instance.ShowOptionPage(typeof(T));
 
 			_backgroundWorker = new BackgroundWorker();
 			_backgroundWorker.DoWork += (object o, DoWorkEventArgs args) =>

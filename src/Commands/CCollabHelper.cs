@@ -11,7 +11,7 @@ using RalneRex.Collaborator.VisualStudio;
 using RalneRex.Collaborator.VisualStudio.Options;
 using RalneRex.Collaborator.VisualStudio.Utils;
 using Application = System.Windows.Application;
-using Resources = RalneRex.Collaborator.Properties.Resources;
+using Resources = RalneRex.Collaborator.Resources;
 
 namespace RalneRex.Collaborator.Commands
 {

@@ -33,8 +33,8 @@ namespace RalneRex.Collaborator.Wizards.AddMaterials.Scm.Git.Changelists
         public ChooseGitChangelistLogic() :
             base(new WizardStepData()
         {
-            Caption = Wizards.Resources.c_step_caption_add_git_changelists,
-            Description = Wizards.Resources.c_step_description_add_git_changelists,
+            Caption = Resources.c_step_caption_add_git_changelists,
+            Description = Resources.c_step_description_add_git_changelists,
             HelpUrl = String.Empty,
             Id = ID,
             WizardId = Guid.Empty

@@ -23,9 +23,9 @@ namespace RalneRex.Collaborator.Wizards.AddMaterials.Scm.Git.SelectMode
         public GitSelectModeLogic() : 
             base(new WizardStepData()
         {
-            Caption = Wizards.Resources.c_step_caption_SelectWizardMode,
-            Description = Wizards.Resources.c_step_description_SelectWizardMode,
-            HelpUrl = Wizards.Resources.c_step_helpurl_SelectWizardMode,
+            Caption = Resources.c_step_caption_SelectWizardMode,
+            Description = Resources.c_step_description_SelectWizardMode,
+            HelpUrl = Resources.c_step_helpurl_SelectWizardMode,
             Id = ID,
             WizardId = Guid.Empty
         })
@@ -35,24 +35,24 @@ namespace RalneRex.Collaborator.Wizards.AddMaterials.Scm.Git.SelectMode
             _commandLinksCommand = new WizardModeCommand(this);
             _addChangesCommandLinkData = new CommandLinkData(
                 (int)CommandLinkTypes.AddChanges, 
-                Wizards.Resources.c_cl_text_AddChangedFiles, 
-                Wizards.Resources.c_cl_notes_AddChangedFiles,
+                Resources.c_cl_text_AddChangedFiles, 
+                Resources.c_cl_notes_AddChangedFiles,
                 _commandLinksCommand, 
                 false, 
                 false);   
                             
             _addChangeListCommandLinkData = new CommandLinkData(
                 (int)CommandLinkTypes.AddChangelists, 
-                Wizards.Resources.c_cl_text_AddChangelists, 
-                Wizards.Resources.c_cl_notes_AddChangelists,
+                Resources.c_cl_text_AddChangelists, 
+                Resources.c_cl_notes_AddChangelists,
                 _commandLinksCommand, 
                 false, 
                 false);   
                             
             _addLocalFilesCommandLinkData = new CommandLinkData(
                 (int)CommandLinkTypes.AddLocalFiles,
-                Wizards.Resources.c_cl_text_AddLocalFiles, 
-                Wizards.Resources.c_cl_notes_AddLocalFiles,
+                Resources.c_cl_text_AddLocalFiles, 
+                Resources.c_cl_notes_AddLocalFiles,
                 _commandLinksCommand, 
                 false, 
                 false); 

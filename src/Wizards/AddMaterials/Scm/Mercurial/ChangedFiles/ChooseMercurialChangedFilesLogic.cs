@@ -24,8 +24,8 @@ namespace RalneRex.Collaborator.Wizards.AddMaterials.Scm.Mercurial.ChangedFiles
         public ChooseMercurialChangedFilesLogic() :
             base(new WizardStepData()
         {
-            Caption = Wizards.Resources.c_step_caption_add_mercurial_changed_files,
-            Description = Wizards.Resources.c_step_description_add_mercurial_changed_files,
+            Caption = Resources.c_step_caption_add_mercurial_changed_files,
+            Description = Resources.c_step_description_add_mercurial_changed_files,
             HelpUrl = String.Empty,
             Id = ID,
             WizardId = Guid.Empty

@@ -22,8 +22,8 @@ namespace RalneRex.Collaborator.Wizards.AddMaterials.Scm.Mercurial.Changelists
         public ChooseMercurialChangelistLogic() : 
             base(new WizardStepData()
         {
-            Caption = Wizards.Resources.c_step_caption_add_mercurial_changelists,
-            Description = Wizards.Resources.c_step_description_add_mercurial_changelists,
+            Caption = Resources.c_step_caption_add_mercurial_changelists,
+            Description = Resources.c_step_description_add_mercurial_changelists,
             HelpUrl = String.Empty,
             Id = ID,
             WizardId = Guid.Empty

@@ -32,9 +32,9 @@ namespace RalneRex.Collaborator.Wizards.AddMaterials.Scm.Mercurial.SelectMode
         public MercurialSelectModeLogic()
             : base(new WizardStepData
             {
-                Caption = RalneRex.Collaborator.Wizards.AddMaterials.Common.Resources.c_step_caption_SelectWizardMode,
-                Description = RalneRex.Collaborator.Wizards.AddMaterials.Common.Resources.c_step_description_SelectWizardMode,
-				HelpUrl = RalneRex.Collaborator.Wizards.AddMaterials.Common.Resources.c_step_helpurl_SelectWizardMode,
+                Caption = Resources.c_step_caption_SelectWizardMode,
+                Description = Resources.c_step_description_SelectWizardMode,
+				HelpUrl = Resources.c_step_helpurl_SelectWizardMode,
                 WizardId = Guid.Empty,
                 Id = ID
             })
@@ -42,7 +42,7 @@ namespace RalneRex.Collaborator.Wizards.AddMaterials.Scm.Mercurial.SelectMode
             _commandLinksCommand = new WizardModeCommand(this);
             // The IDs 0 and 1 are stored in _wizardMode on click and compared in GetNextStepId.
             _addChangesCommandLinkData = new CommandLinkData(0, Resources.c_cl_text_AddChangedFiles, Resources.c_cl_notes_AddChangedFiles, _commandLinksCommand, false, false);
-            _addLocalFilesCommandLinkData = new CommandLinkData(1, RalneRex.Collaborator.Wizards.AddMaterials.Common.Resources.c_cl_text_AddLocalFiles, RalneRex.Collaborator.Wizards.AddMaterials.Common.Resources.c_cl_notes_AddLocalFiles, _commandLinksCommand, false, false);
+            _addLocalFilesCommandLinkData = new CommandLinkData(1, Resources.c_cl_text_AddLocalFiles, Resources.c_cl_notes_AddLocalFiles, _commandLinksCommand, false, false);
         }
 
         protected override FrameworkElement CreateStepView()

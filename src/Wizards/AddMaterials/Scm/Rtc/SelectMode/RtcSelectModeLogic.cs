@@ -43,9 +43,9 @@ namespace RalneRex.Collaborator.Wizards.AddMaterials.Scm.Rtc.SelectMode
 
 		public RtcSelectModeLogic(): base(new WizardStepData
 	        {
-	            Caption = RalneRex.Collaborator.Wizards.AddMaterials.Common.Resources.c_step_caption_SelectWizardMode,
-                Description = RalneRex.Collaborator.Wizards.AddMaterials.Common.Resources.c_step_description_SelectWizardMode,
-                HelpUrl = RalneRex.Collaborator.Wizards.AddMaterials.Common.Resources.c_step_helpurl_SelectWizardMode,
+	            Caption = Resources.c_step_caption_SelectWizardMode,
+                Description = Resources.c_step_description_SelectWizardMode,
+                HelpUrl = Resources.c_step_helpurl_SelectWizardMode,
 	            WizardId = Guid.Empty,
 	            Id = ID
 	        })
@@ -60,7 +60,7 @@ namespace RalneRex.Collaborator.Wizards.AddMaterials.Scm.Rtc.SelectMode
             _addChangesetsCommandLinkData = new CommandLinkData(1, ADD_RTC_CHANGESETS_CAPTION, ADD_RTC_CHANGESETS_DESCRIPTION,
 																_commandLinksCommand, false, false);
 
-            _addLocalFilesCommandLinkData = new CommandLinkData(2, RalneRex.Collaborator.Wizards.AddMaterials.Common.Resources.c_cl_text_AddLocalFiles, RalneRex.Collaborator.Wizards.AddMaterials.Common.Resources.c_cl_notes_AddLocalFiles,
+            _addLocalFilesCommandLinkData = new CommandLinkData(2, Resources.c_cl_text_AddLocalFiles, Resources.c_cl_notes_AddLocalFiles,
 																_commandLinksCommand, false, false);
 		}
         

@@ -6,7 +6,6 @@ using Microsoft.TeamFoundation.VersionControl.Client;
 using RalneRex.Collaborator.Api.Json.Review;
 using RalneRex.Collaborator.Api.Log;
 using RalneRex.Collaborator.Api.Utils;
-using RalneRex.Collaborator.Properties;
 using RalneRex.Collaborator.SCM;
 using RalneRex.Collaborator.SCM.TFS;
 using RalneRex.Collaborator.SDK;

@@ -2,9 +2,9 @@ using System.ComponentModel;
 using RalneRex.Collaborator.Api.Adapters.Interfaces;
 using RalneRex.Collaborator.Api.Json.Group;
 using RalneRex.Collaborator.Api.Json.Review;
-using RalneRex.Collaborator.Logging;
 using RalneRex.Collaborator.SDK;
 using System.Windows;
+using GroupDescription = RalneRex.Collaborator.Api.Json.Group.GroupDescription;
 
 namespace RalneRex.Collaborator.Dialogs
 {

@@ -10,12 +10,12 @@ using RalneRex.Collaborator.Api.Adapters.Interfaces;
 using RalneRex.Collaborator.Api.Json.User;
 using RalneRex.Collaborator.Api.Json.Review;
 using RalneRex.Collaborator.Api.Log;
-using RalneRex.Collaborator.Api.Options;
 using RalneRex.Collaborator.SDK;
 using RalneRex.Collaborator.SDK.Controls;
 using RalneRex.Collaborator.VisualStudio.Options;
 using RalneRex.Collaborator.Wizards;
 using Task = System.Threading.Tasks.Task;
+using Action = System.Action;
 
 namespace RalneRex.Collaborator.ReviewExplorer {
 	#region Review Explorer View Model

@@ -10,6 +10,7 @@ using Microsoft.VisualStudio.Shell;
 using RalneRex.Collaborator.Api.Json.Client;
 using System.Windows.Data;
 using RalneRex.Collaborator.Api.Json.SystemAdmin;
+using Action = System.Action;
 
 namespace RalneRex.Collaborator.ReviewSummaryEditor
 {

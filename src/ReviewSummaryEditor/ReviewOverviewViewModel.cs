@@ -16,6 +16,8 @@ using RalneRex.Collaborator.Api.Json.SystemAdmin;
 using RalneRex.Collaborator.Api.Json.User;
 using RalneRex.Collaborator.SDK;
 using RalneRex.Collaborator.Dialogs;
+using Action = System.Action;
+using GroupDescription = RalneRex.Collaborator.Api.Json.Group.GroupDescription;
 
 namespace RalneRex.Collaborator.ReviewSummaryEditor
 {

@@ -1,12 +1,6 @@
 using System;
 using RalneRex.Collaborator.Api;
 using RalneRex.Collaborator.Api.Log;
-using RalneRex.Collaborator.SDK.Events;
-using RalneRex.Collaborator.SDK.Events.BaseDataModelEvents;
-using RalneRex.Collaborator.SDK.ProjectPropertyProviders;
-using RalneRex.Collaborator.SDK.ProjectPropertyProviders.Events;
-using RalneRex.Collaborator.SDK.Security;
-using RalneRex.Collaborator.Utils.Events;
 
 namespace RalneRex.Collaborator.SDK
 {

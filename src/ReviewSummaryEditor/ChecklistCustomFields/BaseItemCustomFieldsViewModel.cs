@@ -11,6 +11,7 @@ using RalneRex.Collaborator.Api.Utils;
 using RalneRex.Collaborator.ReviewSummaryEditor.ParticipantCustomFields;
 using RalneRex.Collaborator.SDK;
 using CollectionsHelper = RalneRex.Collaborator.SDK.CollectionsHelper;
+using Action = System.Action;
 
 namespace RalneRex.Collaborator.ReviewSummaryEditor.ChecklistCustomFields
 {

@@ -6,7 +6,6 @@ using RalneRex.Collaborator.Api;
 using RalneRex.Collaborator.Api.Json.Client;
 using RalneRex.Collaborator.Api.Json.User;
 using RalneRex.Collaborator.Api.Log;
-using RalneRex.Collaborator.Core;
 using RalneRex.Collaborator.ReviewSummaryEditor;
 using System;
 using System.IO;
@@ -17,7 +16,6 @@ using System.Windows.Documents;
 using System.Windows.Input;
 using System.Windows.Navigation;
 using RalneRex.Collaborator.VisualStudio.Utils;
-using RalneRex.Collaborator.Api.Json.Factories;
 using RalneRex.Collaborator.VisualStudio;
 using RalneRex.Collaborator.Api.Json.Review;
 using RalneRex.Collaborator.SDK;
@@ -25,7 +23,6 @@ using RalneRex.Collaborator.SDK;
 using System.Windows.Media;
 using System.Windows.Media.Imaging;
 using System.Diagnostics.CodeAnalysis;
-using RalneRex.Collaborator.Exceptions;
 using System.Windows.Interactivity;
 
 namespace RalneRex.Collaborator.ReviewSummaryEditor.Controls

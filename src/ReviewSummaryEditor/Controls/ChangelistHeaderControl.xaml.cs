@@ -6,31 +6,17 @@ using RalneRex.Collaborator.Api;
 using RalneRex.Collaborator.Api.Json.Client;
 using RalneRex.Collaborator.Api.Json.User;
 using RalneRex.Collaborator.Api.Log;
-using RalneRex.Collaborator.Core;
 using RalneRex.Collaborator.ReviewSummaryEditor;
 using System;
 using System.Media;
 using System.Windows;
 using System.Windows.Controls;
 using System.Diagnostics.CodeAnalysis;
-using RalneRex.Collaborator.Api.Json.Factories;
-using RalneRex.Collaborator.Api.TaskResultHandler;
 using RalneRex.Collaborator.VisualStudio;
 using RalneRex.Collaborator.Api.Json.Review;
 
 using System.Windows.Controls.Primitives;
-using RalneRex.Collaborator.Api.Json.Error;
-using RalneRex.Collaborator.Api.Json.Changeset;
 
-using RalneRex.Collaborator.Api.Json.User.TrackList;
-using RalneRex.Collaborator.Communication.CollaboratorServiceClient;
-using RalneRex.Collaborator.UI;
-using RalneRex.Collaborator.UI.Serialization;
-using RalneRex.Collaborator.Api.Delegate;
-using RalneRex.Collaborator.CollaboratorService;
-using RalneRex.Collaborator.Communication;
-using RalneRex.Collaborator.VisualStudio.Utils.FileUtils;
-using RalneRex.Collaborator.Exceptions;
 
 namespace RalneRex.Collaborator.ReviewSummaryEditor.Controls
 {

@@ -5,7 +5,6 @@ using System.Windows.Media;
 using System.Windows.Media.Imaging;
 using RalneRex.Collaborator.Api;
 using RalneRex.Collaborator.Api.Json.Client;
-using RalneRex.Collaborator.Api.Json.Defect;
 using RalneRex.Collaborator.Api.Json.Review;
 using RalneRex.Collaborator.Api.Json.User;
 using RalneRex.Collaborator.Api.Log;

@@ -5,7 +5,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Diagnostics.CodeAnalysis;
 using System.Collections.ObjectModel;
-using RalneRex.Collaborator.Api.Json.Factories;
 namespace RalneRex.Collaborator.ReviewSummaryEditor.Controls
 {
     /// <summary>

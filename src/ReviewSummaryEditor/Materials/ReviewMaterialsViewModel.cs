@@ -15,6 +15,7 @@ using RalneRex.Collaborator.Api.Utils;
 using RalneRex.Collaborator.SDK;
 using RalneRex.Collaborator.VisualStudio.Utils;
 using RalneRex.Collaborator.Wizards;
+using Action = System.Action;
 
 namespace RalneRex.Collaborator.ReviewSummaryEditor.Materials
 {

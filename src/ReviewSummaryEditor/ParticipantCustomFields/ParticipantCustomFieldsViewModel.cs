@@ -10,9 +10,9 @@ using RalneRex.Collaborator.Api.Json.SystemAdmin;
 using RalneRex.Collaborator.Api.Json.User;
 using RalneRex.Collaborator.Api.Json.ReviewService;
 using RalneRex.Collaborator.SDK;
-using RalneRex.Collaborator.MainAdmin.User;
 using RalneRex.Collaborator.ReviewSummaryEditor.ChecklistCustomFields;
 using RalneRex.Collaborator.VisualStudio.Utils;
+using Action = System.Action;
 
 namespace RalneRex.Collaborator.ReviewSummaryEditor.ParticipantCustomFields
 {

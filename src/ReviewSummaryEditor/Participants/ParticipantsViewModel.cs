@@ -14,6 +14,7 @@ using RalneRex.Collaborator.Dialogs;
 using RalneRex.Collaborator.Api.Json.Client;
 using RalneRex.Collaborator.Api.Adapters.Interfaces;
 using RalneRex.Collaborator.Api.Json.Group;
+using Action = System.Action;
 
 namespace RalneRex.Collaborator.ReviewSummaryEditor.Participants
 {

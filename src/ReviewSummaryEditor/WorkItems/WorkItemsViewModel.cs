@@ -5,6 +5,7 @@ using System.Windows;
 using RalneRex.Collaborator.Api;
 using RalneRex.Collaborator.Api.Json.Review;
 using RalneRex.Collaborator.SDK;
+using Action = System.Action;
 
 namespace RalneRex.Collaborator.ReviewSummaryEditor.WorkItems
 {

@@ -9,6 +9,7 @@ using RalneRex.Collaborator.Api.Json.Review;
 using RalneRex.Collaborator.Api.Json.ReviewService;
 using RalneRex.Collaborator.Api.Log;
 using RalneRex.Collaborator.Commands;
+using Action = RalneRex.Collaborator.Api.Json.Review.Action;
 
 namespace RalneRex.Collaborator.SCM.TFS
 {

@@ -1,4 +1,3 @@
-using RalneRex.Collaborator.Client;
 using System;
 using System.Collections.Generic;
 

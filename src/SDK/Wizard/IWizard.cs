@@ -1,5 +1,4 @@
 using System;
-using RalneRex.Collaborator.Utils.Events;
 
 namespace RalneRex.Collaborator.SDK.Wizard
 {

@@ -1,7 +1,6 @@
 using System;
 using System.Windows;
 using RalneRex.Collaborator.SDK.Wizard;
-using RalneRex.Collaborator.Utils.Events;
 
 namespace RalneRex.Collaborator.SDK.Wizard
 {

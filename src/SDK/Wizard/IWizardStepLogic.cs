@@ -1,6 +1,5 @@
 using System;
 using RalneRex.Collaborator.SDK.Wizard;
-using RalneRex.Collaborator.Utils.Events;
 
 namespace RalneRex.Collaborator.SDK.Wizard
 {

@@ -1,6 +1,4 @@
 using System.Windows;
-using RalneRex.Collaborator.SDK.Wizard.Events;
-using RalneRex.Collaborator.Utils.Events;
 
 namespace RalneRex.Collaborator.SDK.Wizard
 {

@@ -6,6 +6,7 @@ using RalneRex.Collaborator.Api.Json.Review;
 using RalneRex.Collaborator.SDK;
 using System.Collections.ObjectModel;
 using RalneRex.Collaborator.Api;
+using Action = System.Action;
 
 namespace RalneRex.Collaborator.VisualStudio.CodeEditor {
     /// <summary>

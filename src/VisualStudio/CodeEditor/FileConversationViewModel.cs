@@ -6,6 +6,7 @@ using RalneRex.Collaborator.Api.Json.Review;
 using RalneRex.Collaborator.SDK;
 using RalneRex.Collaborator.VisualStudio.Utils;
 using Version = RalneRex.Collaborator.Api.Json.Review.Version;
+using Action = System.Action;
 
 #endregion
 

@@ -2,7 +2,6 @@ using System.ComponentModel;
 using System.Runtime.InteropServices;
 using Microsoft.VisualStudio.Shell;
 using RalneRex.Collaborator.Api.Log;
-using RalneRex.Collaborator.VisualStudio.Utils.Encoding;
 
 namespace RalneRex.Collaborator.VisualStudio.Options
 {

@@ -6,17 +6,13 @@ using EnvDTE;
 using RalneRex.Collaborator.Api;
 using RalneRex.Collaborator.Api.Json.DiffViewer;
 using RalneRex.Collaborator.Api.Json.Review;
-using RalneRex.Collaborator.Api.Json.VsDownloadFileFromRepository;
 using RalneRex.Collaborator.ReviewSummaryEditor;
 using RalneRex.Collaborator.SDK;
 using RalneRex.Collaborator.VisualStudio.Controls.CodeEditor;
 using RalneRex.Collaborator.VisualStudio.Controls.CodeEditor.DefectsGlyph;
 using RalneRex.Collaborator.VisualStudio.Options;
-using RalneRex.Collaborator.VisualStudio.Utils.FileNotFound;
-using RalneRex.Collaborator.VisualStudio.Utils.SourceControl;
 using Microsoft.VisualStudio.Shell;
 using Microsoft.VisualStudio.Shell.Interop;
-using RalneRex.Collaborator.VisualStudio.Utils.Encoding;
 using Version = RalneRex.Collaborator.Api.Json.Review.Version;
 
 namespace RalneRex.Collaborator.VisualStudio.Utils

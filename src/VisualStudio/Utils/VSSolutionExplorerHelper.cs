@@ -8,7 +8,6 @@ using RalneRex.Collaborator.Api.Log;
 using RalneRex.Collaborator.VisualStudio.Options;
 using Microsoft.VisualStudio;
 using Microsoft.VisualStudio.Shell.Interop;
-using RalneRex.Collaborator.VisualStudio.Utils.Compression;
 using Microsoft.VisualStudio.Shell;
 using EnvDTE80;
 

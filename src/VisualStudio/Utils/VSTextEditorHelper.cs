@@ -6,7 +6,6 @@ using EnvDTE80;
 using Microsoft.VisualStudio.Text.Editor;
 using Microsoft.VisualStudio.Utilities;
 using RalneRex.Collaborator.Api.Log;
-using RalneRex.Collaborator.VisualStudio.Utils.Encoding;
 
 namespace RalneRex.Collaborator.VisualStudio.Utils
 {

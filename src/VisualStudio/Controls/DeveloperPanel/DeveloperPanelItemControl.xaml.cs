@@ -7,10 +7,8 @@ namespace RalneRex.Collaborator.VisualStudio.Controls.DeveloperPanel
     using System.Windows.Navigation;
 
     using RalneRex.Collaborator.Api.Log;
-    using RalneRex.Collaborator.VisualStudio.Controls.BaseReview;
     using RalneRex.Collaborator.VisualStudio.Controls.CodeEditor;
     using RalneRex.Collaborator.VisualStudio.Utils;
-    using RalneRex.Collaborator.VisualStudio.Views;
 
     /// <summary>
     /// Interaction logic for DeveloperPanelItemControl.xaml

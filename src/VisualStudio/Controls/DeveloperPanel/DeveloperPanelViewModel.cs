@@ -7,7 +7,6 @@ namespace RalneRex.Collaborator.VisualStudio.Controls.DeveloperPanel
     using System.Windows;
     using RalneRex.Collaborator.Api.Log;
     using RalneRex.Collaborator.Api.Utils;
-    using RalneRex.Collaborator.VisualStudio.Views;
     using System.IO;
     using RalneRex.Collaborator.VisualStudio.Options;
     using RalneRex.Collaborator.VisualStudio.Utils;

@@ -5,15 +5,13 @@ namespace RalneRex.Collaborator.VisualStudio.Controls.DeveloperPanel
     using System.Collections.ObjectModel;
     using System.Windows;
     using System.Windows.Threading;
-    using RalneRex.Collaborator.Api.Exceptions;
     using RalneRex.Collaborator.Api.Json.Review;
     using RalneRex.Collaborator.Api.Json.User;
     using RalneRex.Collaborator.Api.Log;
-    using RalneRex.Collaborator.Api.Services;
     using RalneRex.Collaborator.Api.Utils;
     using RalneRex.Collaborator.SDK;
-    using RalneRex.Collaborator.VisualStudio.Controls.ReviewList;
     using ReviewSummary = Api.Json.Review.ReviewSummary;
+    using Action = System.Action;
 
     /// <summary>
     /// Tracks one ReviewFilesForDeveloper per review that currently has an action item, keyed by

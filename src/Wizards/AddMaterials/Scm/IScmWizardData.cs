@@ -6,7 +6,6 @@ using RalneRex.Collaborator.Wizards.AddMaterials.Scm.Git;
 using RalneRex.Collaborator.Wizards.AddMaterials.Scm.Mercurial;
 using RalneRex.Collaborator.Wizards.AddMaterials.Scm.Rtc;
 using RalneRex.Collaborator.Wizards.AddMaterials.Scm.Tfs;
-using RalneRex.Collaborator.Wizards.AddMaterials.Scm.Vault;
 
 namespace RalneRex.Collaborator.Wizards.AddMaterials.Scm
 {

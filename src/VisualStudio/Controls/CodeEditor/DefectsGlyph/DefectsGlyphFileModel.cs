@@ -6,6 +6,7 @@ using RalneRex.Collaborator.Api.Utils;
 using RalneRex.Collaborator.SDK;
 using RalneRex.Collaborator.VisualStudio.Controls.CodeEditor.DefectsGlyph.Margin;
 using RalneRex.Collaborator.VisualStudio.Controls.CodeEditor.DefectsMargin;
+using Action = System.Action;
 
 namespace RalneRex.Collaborator.VisualStudio.Controls.CodeEditor.DefectsGlyph
 {

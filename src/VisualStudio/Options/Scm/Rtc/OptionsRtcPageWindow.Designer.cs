@@ -10,7 +10,6 @@ using RalneRex.Collaborator.Api.SCM;
 using RalneRex.Collaborator.Api.SCM.RTC;
 using RalneRex.Collaborator.Api.Utils.ScmFiles;
 using RalneRex.Collaborator.VisualStudio.Options.Scm.Common;
-using RalneRex.Collaborator.VisualStudio.Properties;
 using RalneRex.Collaborator.VisualStudio.Utils;
 
 namespace RalneRex.Collaborator.VisualStudio.Options.Scm.Rtc {

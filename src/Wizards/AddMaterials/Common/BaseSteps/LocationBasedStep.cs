@@ -1,12 +1,8 @@
-using Collaborator.Api.VisualStudio;
 using RalneRex.Collaborator.SCM;
 using RalneRex.Collaborator.SCM.Git;
-using RalneRex.Collaborator.SCM.MultipleRepositories;
 using RalneRex.Collaborator.SCM.TFS;
 using RalneRex.Collaborator.SDK;
-using RalneRex.Collaborator.Utils;
 using RalneRex.Collaborator.Wizards.AddMaterials.Scm;
-using RalneRex.Collaborator.Wizards.SDK;
 using System;
 using System.Collections.ObjectModel;
 using System.Diagnostics.CodeAnalysis;

@@ -415,7 +415,7 @@ namespace RalneRex.Collaborator.Wizards.AddMaterials.Common.ChooseReview
                 int result;
                 try
                 {
-                    result = arService.СreateReview(ReviewName, SelectedReviewTemplate.id);
+                    result = arService.CreateReview(ReviewName, SelectedReviewTemplate.id);
                 }
                 finally
                 {

@@ -1,9 +1,6 @@
 using System.ComponentModel;
 using System.Windows.Controls;
 using RalneRex.Collaborator.Commands;
-using RalneRex.Collaborator.Configuration;
-using RalneRex.Collaborator.Model;
-using RalneRex.Collaborator.Utils;
 using RalneRex.Collaborator.SCM.TFS;
 using System.Diagnostics.CodeAnalysis;
 using System.Windows.Controls.Primitives;

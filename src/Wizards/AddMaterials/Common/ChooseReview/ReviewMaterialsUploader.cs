@@ -3,10 +3,8 @@ using RalneRex.Collaborator.SDK;
 using RalneRex.Collaborator.Commands;
 using RalneRex.Collaborator.Api.Json.Review;
 using RalneRex.Collaborator.Api;
-using RalneRex.Collaborator.Utils;
 using System;
 using RalneRex.Collaborator.Api.SCM.RTC;
-using RalneRex.Collaborator.SCM.MultipleRepositories.RTC;
 using CollectionExtensions = System.Linq.Enumerable;
 using RalneRex.Collaborator.Wizards.AddMaterials.Scm;
 

@@ -1,6 +1,5 @@
 using System;
 using RalneRex.Collaborator.SDK.Wizard;
-using RalneRex.Collaborator.Wizards.AddMaterials.Common.Summary;
 
 namespace RalneRex.Collaborator.Wizards.AddMaterials.Scm.Auto {
     /// <summary>

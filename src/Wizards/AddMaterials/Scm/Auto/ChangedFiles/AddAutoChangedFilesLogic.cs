@@ -12,13 +12,13 @@ using RalneRex.Collaborator.SDK.Wizard;
 using RalneRex.Collaborator.Wizards.AddMaterials.Common.BaseSteps;
 using RalneRex.Collaborator.Wizards.AddMaterials.Common.LocalFiles;
 using RalneRex.Collaborator.Wizards.AddMaterials.Scm;
-using RalneRex.Collaborator.Wizards.AddMaterials.Scm.Svn;
 using RalneRex.Collaborator.VisualStudio.Utils;
 using System.Windows.Forms;
 using Application = System.Windows.Application;
 using Button = System.Windows.Controls.Button;
 using FolderBrowserDialog = System.Windows.Forms.FolderBrowserDialog;
 using TextBox = System.Windows.Controls.TextBox;
+using Action = System.Action;
 
 namespace RalneRex.Collaborator.Wizards.AddMaterials.Scm.Auto.ChangedFiles
 {

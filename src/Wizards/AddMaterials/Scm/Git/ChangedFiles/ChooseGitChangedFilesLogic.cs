@@ -8,6 +8,7 @@ using RalneRex.Collaborator.Commands;
 using RalneRex.Collaborator.Api.Json.Review;
 using RalneRex.Collaborator.Api;
 using RalneRex.Collaborator.Wizards.AddMaterials.Common.LocalFiles;
+using Action = System.Action;
 
 namespace RalneRex.Collaborator.Wizards.AddMaterials.Scm.Git.ChangedFiles {
     /// <summary>

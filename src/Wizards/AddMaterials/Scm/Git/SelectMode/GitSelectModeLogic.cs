@@ -1,7 +1,5 @@
 using System;
-using RalneRex.Collaborator.Wizards.AddMaterials.Common.ConnectionMaterialsCommon;
 using RalneRex.Collaborator.Wizards.AddMaterials.Scm.Common;
-using RalneRex.Collaborator.Wizards.AddMaterials.Common.CodeBeamer;
 using RalneRex.Collaborator.Wizards.AddMaterials.Common.BaseSteps;
 using RalneRex.Collaborator.Wizards.AddMaterials.Scm.Git.Changelists;
 using RalneRex.Collaborator.Wizards.AddMaterials.Scm.Git.ChangedFiles;

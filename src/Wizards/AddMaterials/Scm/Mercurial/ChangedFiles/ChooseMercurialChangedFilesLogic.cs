@@ -10,6 +10,7 @@ using RalneRex.Collaborator.Api;
 using RalneRex.Collaborator.Api.Json.Review;
 using RalneRex.Collaborator.Api.Log;
 using RalneRex.Collaborator.Commands;
+using Action = System.Action;
 
 namespace RalneRex.Collaborator.Wizards.AddMaterials.Scm.Mercurial.ChangedFiles
 {

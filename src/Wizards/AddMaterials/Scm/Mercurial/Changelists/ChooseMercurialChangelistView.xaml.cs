@@ -2,7 +2,6 @@ using System.Diagnostics.CodeAnalysis;
 using System.Windows;
 using System.Windows.Controls;
 using RalneRex.Collaborator.SDK;
-using RalneRex.Collaborator.VisualStudio.Views;
 
 namespace RalneRex.Collaborator.Wizards.AddMaterials.Scm.Mercurial.Changelists
 {

@@ -249,10 +249,6 @@ namespace RalneRex.Collaborator.Api
                     {
                         review.participants.Add(new ParticipantRecord { userId = login.User.id, role = authorRole.systemName });
                     }
-                    foreach (var field in template.reviewCustomFields.Where(f => f.defaultValue != null))
-                    {
-                        review.customFields.Add(new CustomFieldSettingsTarget { customFieldTitle = field.title, customFieldValue = new List<string>(field.defaultValue) });
-                    }
                     foreach (string item in template.checklist)
                     {
                         review.checklist.Add(new ChecklistRecord { id = login.Folder.NextId("item"), title = item });
@@ -889,8 +885,9 @@ namespace RalneRex.Collaborator.Api
             {
                 SetValue(defect.customFields, view.Template.defectCustomFields, field);
             }
+            var values = ReviewView.Values(defect.customFields, view.Template.defectCustomFields);
             var missing = view.Template.defectCustomFields.FirstOrDefault(f => f.isRequired &&
-                !defect.customFields.Any(v => v.customFieldTitle == f.title && v.customFieldValue.Count > 0));
+                !values.Any(v => v.customFieldTitle == f.title && v.customFieldValue.Count > 0));
             if (checkRequired && missing != null)
             {
                 throw new ServerException(string.Format("{0} is required.", missing.title));

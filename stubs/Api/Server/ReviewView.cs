@@ -341,6 +341,18 @@ namespace RalneRex.Collaborator.Api
 
         #region summary
 
+        /// <summary>
+        /// A value for every field of the template: the stored one, else the field's default.
+        /// </summary>
+        public static List<CustomFieldSettingsTarget> Values(List<CustomFieldSettingsTarget> stored, List<CustomFieldSettings> fields)
+        {
+            return fields.Select(f => stored.FirstOrDefault(v => v.customFieldTitle == f.title) ?? new CustomFieldSettingsTarget
+            {
+                customFieldTitle = f.title,
+                customFieldValue = f.defaultValue == null ? new List<string>() : new List<string>(f.defaultValue)
+            }).ToList();
+        }
+
         public ReviewSummary Summary()
         {
             var summary = new ReviewSummary
@@ -372,7 +384,7 @@ namespace RalneRex.Collaborator.Api
                 group = ToGroupDescription(Group(_review.groupGuid)),
                 reviewTemplate = _template,
                 reviewAccess = _review.accessPolicy,
-                customFieldValue = _review.customFields,
+                customFieldValue = Values(_review.customFields, _template.reviewCustomFields),
                 whyNotAllowedToCancel = WhyNotAllowedToCancel(),
                 whyNotAllowedToReject = WhyNotAllowedToReject(),
                 isAllowedArchiveReviewInAnyPhase = _folder.Settings.archiveInAnyPhase
@@ -406,7 +418,7 @@ namespace RalneRex.Collaborator.Api
                 role = RoleSettingsOf(participant),
                 displayName = user != null ? ToUserInfo(user).fullName : (group != null ? group.title : participant.poolGuid),
                 assignmentState = participant.state.ToString(),
-                customFieldValue = participant.customFields
+                customFieldValue = Values(participant.customFields, _template.participantCustomFields)
             };
             if (IsTerminal)
             {
@@ -552,7 +564,7 @@ namespace RalneRex.Collaborator.Api
                 @checked = item.@checked,
                 userInfo = UserInfo(item.userId),
                 dateModified = item.dateModified,
-                customFieldValue = item.customFields
+                customFieldValue = Values(item.customFields, _template.checklistCustomFields)
             }).ToList();
         }
 
@@ -703,7 +715,7 @@ namespace RalneRex.Collaborator.Api
                 externalName = defect.externalName,
                 creationDate = defect.date,
                 creator = UserInfo(defect.userId),
-                customFieldValue = defect.customFields
+                customFieldValue = Values(defect.customFields, _template.defectCustomFields)
             };
         }
 

@@ -441,7 +441,6 @@ namespace RalneRex.Collaborator.Api.Json.Review
 
     public class CommentSummary
     {
-        public int commentId { get; set; }
         public string text { get; set; }
         public string type { get; set; }
         public string publishState { get; set; }
@@ -634,7 +633,6 @@ namespace RalneRex.Collaborator.Api.Json.Review
 
     public class ReviewInfo
     {
-        public int reviewId { get; set; }
         public string accessPolicy { get; set; }
         public DateTime? deadline { get; set; }
         public List<CustomFieldSettings> participantCustomFields { get; set; } = new List<CustomFieldSettings>();

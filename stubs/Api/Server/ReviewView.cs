@@ -546,7 +546,6 @@ namespace RalneRex.Collaborator.Api
         {
             return new ReviewInfo
             {
-                reviewId = _review.id,
                 accessPolicy = _review.accessPolicy,
                 deadline = _review.deadline,
                 participantCustomFields = _template.participantCustomFields,
@@ -695,7 +694,6 @@ namespace RalneRex.Collaborator.Api
         {
             return new CommentSummary
             {
-                commentId = comment.id,
                 text = comment.text,
                 type = comment.type.ToString(),
                 publishState = PublishState.PUBLISHED.ToString(),

@@ -406,12 +406,21 @@ namespace RalneRex.Collaborator.Api
             DateTime giveUp = DateTime.UtcNow.AddSeconds(10);
             while (true)
             {
+                FileStream stream = null;
                 try
                 {
-                    return new FileStream(path, FileMode.OpenOrCreate, FileAccess.ReadWrite, FileShare.None);
+                    // Sharing keeps other threads out; the byte lock keeps other processes out
+                    // where sharing is not enforced between processes.
+                    stream = new FileStream(path, FileMode.OpenOrCreate, FileAccess.ReadWrite, FileShare.None);
+                    stream.Lock(0, 1);
+                    return stream;
                 }
                 catch (IOException)
                 {
+                    if (stream != null)
+                    {
+                        stream.Dispose();
+                    }
                     if (DateTime.UtcNow > giveUp)
                     {
                         throw new ServerException("The server is busy.");

@@ -313,7 +313,7 @@ namespace RalneRex.Collaborator
             var reviewExplorerPane = FindToolWindow(typeof(ReviewExplorerWindow), 0, false);
             if (reviewExplorerPane == null)
             {
-                reviewExplorerPane = CreateToolWindow(typeof(ReviewExplorerWindow), 0);
+                reviewExplorerPane = (ToolWindowPane)CreateToolWindow(typeof(ReviewExplorerWindow), 0);
 
                 if (reviewExplorerPane == null)
                 {
@@ -347,7 +347,7 @@ namespace RalneRex.Collaborator
             var topLevelWindow = FindToolWindow(typeof(DeveloperPanelWindow), 0, false);
             if (topLevelWindow == null)
             {
-                topLevelWindow = CreateToolWindow(typeof(DeveloperPanelWindow), 0);
+                topLevelWindow = (ToolWindowPane)CreateToolWindow(typeof(DeveloperPanelWindow), 0);
 
                 if (topLevelWindow == null)
                 {
@@ -429,7 +429,7 @@ namespace RalneRex.Collaborator
                 {
                     // Only newly created panes are initialised; an existing pane keeps its data
                     // model and caption.
-                    reviewSummaryPane = CreateToolWindow(typeof (ReviewSummaryWindow), reviewId);
+                    reviewSummaryPane = (ToolWindowPane)CreateToolWindow(typeof (ReviewSummaryWindow), reviewId);
 
                     if (reviewSummaryPane == null)
                     {

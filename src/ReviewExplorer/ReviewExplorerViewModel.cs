@@ -132,7 +132,7 @@ namespace RalneRex.Collaborator.ReviewExplorer {
 					// Uses only cached summaries; when none is cached, Author stays null instead
 					// of triggering a server fetch.
 					ReviewSummary summary = DataModel.GetReviewSummary(reviewId,
-																		retrieveMissingData: false);
+																		active: false);
 					if(summary != null && summary.reviewParticipants != null) {
 						List<string> authors = new List<string>();
 						foreach(ReviewParticipant participant in summary.reviewParticipants) {

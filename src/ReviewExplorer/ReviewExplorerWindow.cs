@@ -20,7 +20,7 @@ namespace RalneRex.Collaborator.ReviewExplorer {
 			ReviewExplorerView view = new ReviewExplorerView();
 			ReviewExplorerViewModel model = new ReviewExplorerViewModel();
 			IReviewSummaryWindowManager windowManager =
-							Package.GetGlobalService(typeof(SReviewSummaryWindowManager)) as IReviewSummaryWindowManager;
+							Microsoft.VisualStudio.Shell.Package.GetGlobalService(typeof(SReviewSummaryWindowManager)) as IReviewSummaryWindowManager;
 			model.DataModel = windowManager.GetReviewDataModel(0);
 			view.DataContext = model;
 

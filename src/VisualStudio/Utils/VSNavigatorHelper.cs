@@ -14,6 +14,7 @@ using RalneRex.Collaborator.VisualStudio.Options;
 using Microsoft.VisualStudio.Shell;
 using Microsoft.VisualStudio.Shell.Interop;
 using Version = RalneRex.Collaborator.Api.Json.Review.Version;
+using DefectsMargin = RalneRex.Collaborator.VisualStudio.Controls.CodeEditor.DefectsMargin;
 
 namespace RalneRex.Collaborator.VisualStudio.Utils
 {

@@ -43,7 +43,7 @@ namespace RalneRex.Collaborator.VisualStudio.Controls.DeveloperPanel
             _reviewDeveloperModel = new ReviewDeveloperModel();
             // Review data model at index 0 from the summary-window manager service; the cast
             // result is used directly, so the service must be registered.
-            _reviewDeveloperModel.DataModel = (Package.GetGlobalService(typeof(SReviewSummaryWindowManager)) as IReviewSummaryWindowManager).GetReviewDataModel(0);
+            _reviewDeveloperModel.DataModel = (Microsoft.VisualStudio.Shell.Package.GetGlobalService(typeof(SReviewSummaryWindowManager)) as IReviewSummaryWindowManager).GetReviewDataModel(0);
             // The view shares the singleton view model, so option changes reach every place that
             // uses it.
             _developerPanelView = new DeveloperPanelView(DeveloperPanelViewModel.Instance);

@@ -1156,12 +1156,11 @@ namespace RalneRex.Collaborator.ReviewSummaryEditor
             {
                 return;
             }
-            // The reason is always null, so once the user confirms, this method returns without
-            // doing anything.
-            String isAllowedToUncancel = null;
+            // As for cancel, a non-empty reason from the last refresh blocks the uncancel and is shown.
+            String isAllowedToUncancel = _reviewSummary.generalInfo.whyNotAllowedToUncancel;
             if (String.IsNullOrWhiteSpace(isAllowedToUncancel))
             {
-                return;
+                Server.ReviewService.UncancelReview(DataModel.ReviewId);
             }
             else
             {

@@ -603,6 +603,7 @@ namespace RalneRex.Collaborator.Api.Json.Review
         public string reviewAccess { get; set; }
         public List<CustomFieldSettingsTarget> customFieldValue { get; set; } = new List<CustomFieldSettingsTarget>();
         public string whyNotAllowedToCancel { get; set; }
+        public string whyNotAllowedToUncancel { get; set; }
         public string whyNotAllowedToReject { get; set; }
         public bool isAllowedArchiveReviewInAnyPhase { get; set; }
     }

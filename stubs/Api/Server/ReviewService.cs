@@ -45,6 +45,7 @@ namespace RalneRex.Collaborator.Api.Adapters.Interfaces
         bool EditReview(int reviewId, editReview request);
         bool DeleteReview(int reviewId);
         bool CancelReview(int reviewId);
+        bool UncancelReview(int reviewId);
         bool ReopenReview(int reviewId);
         bool RejectReview(int reviewId, string reason);
 
@@ -479,8 +480,23 @@ namespace RalneRex.Collaborator.Api
             return Change(reviewId, (login, view) =>
             {
                 Require(view.WhyNotAllowedToCancel());
+                view.Review.phaseBeforeCancel = view.Review.phase;
                 view.Review.phase = ReviewPhase.CANCELLED;
                 view.Review.completionDate = ReviewView.Now();
+            });
+        }
+
+        /// <summary>
+        /// Puts a cancelled review back into the phase it was cancelled in.
+        /// </summary>
+        public bool UncancelReview(int reviewId)
+        {
+            return Change(reviewId, (login, view) =>
+            {
+                Require(view.WhyNotAllowedToUncancel());
+                view.Review.phase = view.Review.phaseBeforeCancel.Value;
+                view.Review.phaseBeforeCancel = null;
+                view.Review.completionDate = null;
             });
         }
 

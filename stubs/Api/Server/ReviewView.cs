@@ -141,6 +141,15 @@ namespace RalneRex.Collaborator.Api
             return CanAdminister ? null : "Only the review's creator, authors and moderators can cancel it.";
         }
 
+        public string WhyNotAllowedToUncancel()
+        {
+            if (_review.phase != ReviewPhase.CANCELLED || _review.phaseBeforeCancel == null)
+            {
+                return string.Format("Review {0} is {1}; only a cancelled review can be uncancelled.", _review.id, _review.phase);
+            }
+            return CanAdminister ? null : "Only the review's creator, authors and moderators can uncancel it.";
+        }
+
         public string WhyNotAllowedToReject()
         {
             if (IsTerminal)
@@ -386,6 +395,7 @@ namespace RalneRex.Collaborator.Api
                 reviewAccess = _review.accessPolicy,
                 customFieldValue = Values(_review.customFields, _template.reviewCustomFields),
                 whyNotAllowedToCancel = WhyNotAllowedToCancel(),
+                whyNotAllowedToUncancel = WhyNotAllowedToUncancel(),
                 whyNotAllowedToReject = WhyNotAllowedToReject(),
                 isAllowedArchiveReviewInAnyPhase = _folder.Settings.archiveInAnyPhase
             };

@@ -196,6 +196,7 @@ namespace RalneRex.Collaborator.Api
         public string accessPolicy { get; set; }
         public DateTime? deadline { get; set; }
         public ReviewPhase phase { get; set; }
+        public ReviewPhase? phaseBeforeCancel { get; set; }
         public string creationDate { get; set; }
         public string completionDate { get; set; }
         public List<CustomFieldSettingsTarget> customFields { get; set; } = new List<CustomFieldSettingsTarget>();

@@ -70,8 +70,8 @@ namespace RalneRex.Collaborator.SCM.RTC
                return;
             }
             WebBrowser browser = control.Controls[0] as WebBrowser;
-            // The handler is attached on every activation of the window, so the same browser can
-            // end up with duplicate Navigating handlers.
+            // Removed first, so the handler is attached once however often the window is activated.
+            browser.Navigating -= new WebBrowserNavigatingEventHandler(RTC_Browser_Navigating);
             browser.Navigating += new WebBrowserNavigatingEventHandler(RTC_Browser_Navigating);
          }
          catch (Exception)

@@ -71,7 +71,7 @@ namespace RalneRex.Collaborator.ReviewSummaryEditor
         public event ElectronicSignatureStateChanged onElectronicSignatureStateChanged;
 
         public NextStepsViewModel()
-            : base(updateAutomaticaly: true)
+            : base(performUpdateOnSetDataModel: true)
         {
             // Gives the approve button a caption before the first update, which recomputes it only
             // in the inspecting phase.

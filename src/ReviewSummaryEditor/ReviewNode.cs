@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using RalneRex.Collaborator.Api.Json;
+using RalneRex.Collaborator.ReviewSummaryEditor.Materials;
 
 namespace RalneRex.Collaborator.ReviewSummaryEditor
 {

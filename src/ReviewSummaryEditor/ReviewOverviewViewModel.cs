@@ -175,7 +175,7 @@ namespace RalneRex.Collaborator.ReviewSummaryEditor
                 CustomFieldSettingsTarget customFieldValue = _reviewSummary.generalInfo.customFieldValue.Find(cfv => cfv.customFieldTitle == customField.title);
                 if (customFieldValue != null)
                 {
-                    CustomFieldDescription cf = new CustomFieldDescription(customField, customFieldValue.customFieldValue);
+                    CustomFieldDescription cf = new CustomFieldDescription(customField, customFieldValue.customFieldValue, null);
                     newControlsCollection.Add(cf);
                 }
             }

@@ -4,6 +4,7 @@ using System.Windows.Documents;
 using System.Diagnostics;
 using System.Collections.Generic;
 using Microsoft.VisualStudio.Shell;
+using RalneRex.Collaborator.ReviewSummaryEditor.Materials;
 
 namespace RalneRex.Collaborator.ReviewSummaryEditor
 {

@@ -72,7 +72,7 @@ namespace RalneRex.Collaborator.ReviewSummaryEditor.ChecklistCustomFields
             GridViewUtils utils = new GridViewUtils(ItemsGrid, "ChecklistCustomFields_{0}_Group");
             foreach (var customFieldValue in ChecklistItemCustomFields.CustomFieldValues)
             {
-                utils.AddTextBlockColumn(customFieldValue, true, false, GridViewUtils.OneStarWidth, textWrapping: true);
+                utils.AddTextBlockColumn(customFieldValue, true, false, GridViewUtils.OneStarWidth, true);
             }
         }
         #endregion

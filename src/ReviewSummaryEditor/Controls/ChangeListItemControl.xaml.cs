@@ -7,6 +7,7 @@ using RalneRex.Collaborator.Api.Json.Client;
 using RalneRex.Collaborator.Api.Json.User;
 using RalneRex.Collaborator.Api.Log;
 using RalneRex.Collaborator.ReviewSummaryEditor;
+using RalneRex.Collaborator.ReviewSummaryEditor.Materials;
 using System;
 using System.IO;
 using System.Media;

@@ -11,6 +11,7 @@ using RalneRex.Collaborator.Api.Json.Review;
 using RalneRex.Collaborator.Api.Json.User;
 using RalneRex.Collaborator.Api.Log;
 using RalneRex.Collaborator.SDK;
+using RalneRex.Collaborator.ReviewSummaryEditor.Materials;
 using RalneRex.Collaborator.VisualStudio.Utils;
 using ApiUtils = RalneRex.Collaborator.Api.ApiUtils;
 using Logger = RalneRex.Collaborator.Api.Log.Logger;

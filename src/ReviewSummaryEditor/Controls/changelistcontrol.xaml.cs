@@ -1,4 +1,5 @@
 using RalneRex.Collaborator.Api.Log;
+using RalneRex.Collaborator.ReviewSummaryEditor.Materials;
 using System;
 using System.Windows;
 using System.Windows.Controls;

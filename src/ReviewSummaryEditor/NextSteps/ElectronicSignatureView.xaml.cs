@@ -4,7 +4,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Threading;
 using RalneRex.Collaborator.Api;
-using static RalneRex.Collaborator.ReviewSummaryEditor.NextSteps.NextStepsViewModel;
+using static RalneRex.Collaborator.ReviewSummaryEditor.NextStepsViewModel;
 
 namespace RalneRex.Collaborator.ReviewSummaryEditor.NextSteps
 {

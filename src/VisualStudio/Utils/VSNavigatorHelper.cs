@@ -7,6 +7,7 @@ using RalneRex.Collaborator.Api;
 using RalneRex.Collaborator.Api.Json.DiffViewer;
 using RalneRex.Collaborator.Api.Json.Review;
 using RalneRex.Collaborator.ReviewSummaryEditor;
+using RalneRex.Collaborator.ReviewSummaryEditor.Materials;
 using RalneRex.Collaborator.SDK;
 using RalneRex.Collaborator.VisualStudio.Controls.CodeEditor;
 using RalneRex.Collaborator.VisualStudio.Controls.CodeEditor.DefectsGlyph;
@@ -14,6 +15,7 @@ using RalneRex.Collaborator.VisualStudio.Options;
 using Microsoft.VisualStudio.Shell;
 using Microsoft.VisualStudio.Shell.Interop;
 using Version = RalneRex.Collaborator.Api.Json.Review.Version;
+using DefectsMargin = RalneRex.Collaborator.VisualStudio.Controls.CodeEditor.DefectsMargin;
 
 namespace RalneRex.Collaborator.VisualStudio.Utils
 {

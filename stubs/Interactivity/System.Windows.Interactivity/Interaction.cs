@@ -105,9 +105,32 @@ namespace System.Windows.Interactivity
         }
     }
 
-    /// <summary>Holds the triggers attached to an element: <c>i:Interaction.Triggers</c>.</summary>
+    public sealed class BehaviorCollection : AttachableCollection<AttachableBase>
+    {
+        protected override Freezable CreateInstanceCore()
+        {
+            return new BehaviorCollection();
+        }
+    }
+
+    /// <summary>Holds the triggers and behaviours attached to an element: <c>i:Interaction.Triggers</c>.</summary>
     public static class Interaction
     {
+        private static readonly DependencyProperty BehaviorsProperty =
+            DependencyProperty.RegisterAttached("ShadowBehaviors", typeof(BehaviorCollection), typeof(Interaction));
+
+        public static BehaviorCollection GetBehaviors(DependencyObject obj)
+        {
+            var behaviors = (BehaviorCollection)obj.GetValue(BehaviorsProperty);
+            if (behaviors == null)
+            {
+                behaviors = new BehaviorCollection();
+                obj.SetValue(BehaviorsProperty, behaviors);
+                behaviors.Attach(obj);
+            }
+            return behaviors;
+        }
+
         private static readonly DependencyProperty TriggersProperty =
             DependencyProperty.RegisterAttached("ShadowTriggers", typeof(TriggerCollection), typeof(Interaction));
 

@@ -113,7 +113,7 @@ namespace RalneRex.Collaborator.Wizards
             }
 
             string cCollabPath;
-            if (!CCollabHelper.PrepareCCollabPath(new OptionsWaiter(null), (ILogger)null,
+            if (!CCollabHelper.PrepareCCollabPath(new OptionsWaiter(new UploadMaterialsWizardStarter(reviewId)), (ILogger)null,
                                                   out cCollabPath))
             {
                 return false;

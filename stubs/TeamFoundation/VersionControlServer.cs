@@ -147,6 +147,12 @@ namespace Microsoft.TeamFoundation.VersionControl.Client
             return _workspaces.Where(w => Matches(workspaceName, w.Name) && Matches(workspaceOwner, w.OwnerName) && Matches(computer, w.Computer)).ToArray();
         }
 
+        /// <summary>The shelvesets with the given name and owner; a null criterion matches any.</summary>
+        public Shelveset[] QueryShelvesets(string shelvesetName, string shelvesetOwner)
+        {
+            return _shelvesets.Where(s => Matches(shelvesetName, s.Name) && Matches(shelvesetOwner, s.Owner)).ToArray();
+        }
+
         public PendingSet[] QueryShelvedChanges(Shelveset shelveset)
         {
             return _shelvesets.Where(s => Matches(shelveset.Name, s.Name) && Matches(shelveset.Owner, s.Owner))

@@ -60,5 +60,10 @@ namespace RalneRex.Collaborator.Wizards.AddMaterials.Scm
         /// Gets or sets Predefined review Id.
         /// </summary>
         int PredefinedReviewId { get; set; }
+
+        /// <summary>
+        /// The review id that means no review is predefined.
+        /// </summary>
+        int UNKNOWN_REVIEW_ID { get; }
     }
 }

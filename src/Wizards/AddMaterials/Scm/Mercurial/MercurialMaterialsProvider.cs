@@ -3,6 +3,7 @@ using System;
 using RalneRex.Collaborator.Wizards.AddMaterials.Common.ChooseReview;
 using RalneRex.Collaborator.Wizards.AddMaterials.Common.LocalFiles;
 using RalneRex.Collaborator.Wizards.AddMaterials.Scm.Mercurial.ChangedFiles;
+using RalneRex.Collaborator.Wizards.AddMaterials.Scm.Mercurial.Changelists;
 using RalneRex.Collaborator.Wizards.AddMaterials.Scm.Mercurial.SelectMode;
 using RalneRex.Collaborator.SDK.Wizard;
 
@@ -40,6 +41,7 @@ namespace RalneRex.Collaborator.Wizards.AddMaterials.Scm.Mercurial
 		{
 			AddStep(new MercurialSelectModeLogic());
 			AddStep(new ChooseMercurialChangedFilesLogic());
+			AddStep(new ChooseMercurialChangelistLogic());
 			AddStep(new AddLocalFilesLogic());
 			AddStep(new ChooseReviewLogic());
 		}

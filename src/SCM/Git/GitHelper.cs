@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Globalization;
@@ -107,7 +108,7 @@ namespace RalneRex.Collaborator.SCM.Git
 		{
 			fullFileName = string.Empty;
 
-			string[] paths = VSHelperUtils.GetEnvironmentPaths();
+			List<string> paths = VSHelperUtils.GetEnvironmentPaths();
 			if (VSHelperUtils.SearchFile(paths, "git.exe", out fullFileName))
 			{
 				return true;

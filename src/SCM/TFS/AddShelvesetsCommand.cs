@@ -3,7 +3,6 @@ using System.Threading.Tasks;
 using RalneRex.Collaborator.Api.Json.ReviewService;
 using RalneRex.Collaborator.Api.Json.Review;
 using System.IO;
-using Current = RalneRex.Collaborator.SCM.TFS.VSIntegration.Current;
 using System.Collections.Generic;
 using RalneRex.Collaborator.Api;
 using RalneRex.Collaborator.Api.Log;

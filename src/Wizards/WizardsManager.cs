@@ -8,6 +8,7 @@ using RalneRex.Collaborator.Api.Utils.ScmFiles;
 using RalneRex.Collaborator.Commands;
 using RalneRex.Collaborator.SDK.Wizard;
 using RalneRex.Collaborator.VisualStudio.Options;
+using RalneRex.Collaborator.VisualStudio.Options.Scm;
 using RalneRex.Collaborator.VisualStudio.Utils;
 using RalneRex.Collaborator.Wizards.AddMaterials.Scm;
 using RalneRex.Collaborator.Wizards.AddMaterials.Scm.Auto;

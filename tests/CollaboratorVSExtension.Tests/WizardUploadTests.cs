@@ -1,0 +1,79 @@
+using System;
+using System.IO;
+using System.Linq;
+using Microsoft.TeamFoundation.Client;
+using Microsoft.TeamFoundation.VersionControl.Client;
+using RalneRex.Collaborator.Api;
+using RalneRex.Collaborator.Api.Json.Review;
+using RalneRex.Collaborator.SCM.TFS;
+using RalneRex.Collaborator.Wizards.AddMaterials.Common.ChooseReview;
+using RalneRex.Collaborator.Wizards.AddMaterials.Scm;
+using Xunit;
+
+namespace CollaboratorVSExtension.Tests
+{
+    /// <summary>
+    /// The add materials wizard's last step hands what the steps gathered in ScmWizardData to
+    /// ReviewMaterialsUploader, which uploads it to the chosen review.
+    /// </summary>
+    [Collection("server")]
+    public class WizardUploadTests
+    {
+        private static ConsolidatedChangelist UploadedChangelist(int reviewId)
+        {
+            return Server.Instance.ReviewService.GetReviewSummary(reviewId, true).scmMaterials.Single().consolidatedChangelist;
+        }
+
+        [Fact]
+        public void UploadsTheChosenLocalFilesToANewReview()
+        {
+            using (var server = new ApiServerFolder())
+            {
+                server.LogIn("alice", "secret");
+                int reviewId = Server.Instance.ReviewService.CreateReview("Docs", 7);
+                string notes = server.Root + "-notes.txt";
+                File.WriteAllText(notes, "read me\n");
+                var data = new ScmWizardData();
+                data.FilesData.CommitDescription = "Supporting Documents";
+                data.FilesData.LocalFiles.Add(notes);
+
+                Assert.True(new ReviewMaterialsUploader().Upload(data, reviewId, false));
+
+                ConsolidatedChangelist changelist = UploadedChangelist(reviewId);
+                Assert.Equal("Supporting Documents", changelist.description);
+                Assert.Equal(notes, changelist.reviewSummaryFiles.Single().path);
+            }
+        }
+
+        [Fact]
+        public void UploadsAChosenShelvesetToTheReview()
+        {
+            using (var server = new ApiServerFolder())
+            {
+                server.LogIn("alice", "secret");
+                int reviewId = Server.Instance.ReviewService.CreateReview("Shelved fix", 7);
+                VersionControlServer tfs = TfsServerRegistry.AddCollection("http://tfs.invalid:8080/tfs", "Main");
+                try
+                {
+                    tfs.AddChangeset("alice", "Alice", "Parser", DateTime.Now).AddChange("$/Proj/parser.cs", ChangeType.Add, "one\n");
+                    Shelveset shelveset = tfs.AddShelveset("fix", "alice", "Alice", "Fix the parser", DateTime.Now)
+                        .AddChange("$/Proj/parser.cs", ChangeType.Edit, "one\ntwo\n");
+                    var data = new ScmWizardData();
+                    data.TfsData.ShelvesetsList.Add(new ShelvesetInfo(shelveset));
+
+                    Assert.True(new ReviewMaterialsUploader().Upload(data, reviewId, false));
+                }
+                finally
+                {
+                    TfsServerRegistry.Clear();
+                }
+
+                ConsolidatedChangelist changelist = UploadedChangelist(reviewId);
+                Assert.Equal("Fix the parser", changelist.description);
+                ReviewSummaryFile file = changelist.reviewSummaryFiles.Single();
+                Assert.Equal("$/Proj/parser.cs", file.path);
+                Assert.Equal(new[] { 1, 0, 0 }, new[] { file.linesAdded, file.linesModified, file.linesDeleted });
+            }
+        }
+    }
+}

@@ -7,6 +7,7 @@ using RalneRex.Collaborator.Api;
 using RalneRex.Collaborator.Api.Json.DiffViewer;
 using RalneRex.Collaborator.Api.Json.Review;
 using RalneRex.Collaborator.ReviewSummaryEditor;
+using RalneRex.Collaborator.ReviewSummaryEditor.Materials;
 using RalneRex.Collaborator.SDK;
 using RalneRex.Collaborator.VisualStudio.Controls.CodeEditor;
 using RalneRex.Collaborator.VisualStudio.Controls.CodeEditor.DefectsGlyph;

@@ -55,7 +55,10 @@ namespace RalneRex.Collaborator.Wizards.AddMaterials.Scm.Tfs.ChangedFiles
         public override void Activate()
         {
             ITfsData tfsData = ScmWizardData.TfsData;
-            SelectedLocation = ScmWizardData.LocalRepositoryPath;
+            // The repository path is only the first location: a location the user chose (which
+            // activates the step again) is kept.
+            if (string.IsNullOrEmpty(SelectedLocation))
+                SelectedLocation = ScmWizardData.LocalRepositoryPath;
 
             // Without a verified login no workspace can be queried, so the tree is left as it was
             // rather than filled.

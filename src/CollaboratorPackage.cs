@@ -50,6 +50,10 @@ namespace RalneRex.Collaborator
     // This attribute is needed to let the shell know that this package exposes some menus.
     [ProvideMenuResource("Menus.ctmenu", 1)]
 
+    // Loaded once a solution is open, so the code editor's margins (MEF parts that read
+    // CollaboratorPackage.Instance) find the package and its saved options.
+    [ProvideAutoLoad(VSConstants.UICONTEXT.SolutionExists_string)]
+
     #region Standard toolwindows registration
 
     // This attribute registers a tool window exposed by this package.

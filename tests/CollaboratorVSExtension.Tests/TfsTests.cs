@@ -8,6 +8,8 @@ using RalneRex.Collaborator.Api;
 using RalneRex.Collaborator.Api.Json.Review;
 using RalneRex.Collaborator.Api.Log;
 using RalneRex.Collaborator.SCM.TFS;
+using RalneRex.Collaborator.Wizards.AddMaterials.Common.ChooseReview;
+using RalneRex.Collaborator.Wizards.AddMaterials.Scm;
 using Xunit;
 using Action = RalneRex.Collaborator.Api.Json.Review.Action;
 
@@ -73,9 +75,11 @@ namespace CollaboratorVSExtension.Tests
                     .AddChange("$/P/a.cs", ChangeType.Edit, "1\n").AddChange("$/P/c.cs", ChangeType.Add, "c\n");
                 int reviewId = Server.Instance.ReviewService.CreateReview("Shelved", 7);
 
-                // The wizard's shelveset step lists the server's shelvesets.
-                var shelvesets = tfs.QueryShelvesets(null, null).Select(s => new ShelvesetInfo(s)).ToList();
-                Assert.True(AddShelvesetsCommand.UploadShelvesets(reviewId, shelvesets, new Logger(GetType()), new ProgressMonitor("Upload", true)));
+                // The wizard's shelveset step lists the server's shelvesets; its last step hands them
+                // to the uploader.
+                var data = new ScmWizardData();
+                data.TfsData.ShelvesetsList.AddRange(tfs.QueryShelvesets(null, null).Select(s => new ShelvesetInfo(s)));
+                Assert.True(new ReviewMaterialsUploader().Upload(data, reviewId, false));
 
                 ConsolidatedChangelist material = Material(reviewId);
                 Assert.Equal(new[] { "wip", "Not yet", "Ann" }, new[] { material.name, material.description, material.authors.Single() });

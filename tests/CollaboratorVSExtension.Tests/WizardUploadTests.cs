@@ -44,36 +44,5 @@ namespace CollaboratorVSExtension.Tests
                 Assert.Equal(notes, changelist.reviewSummaryFiles.Single().path);
             }
         }
-
-        [Fact]
-        public void UploadsAChosenShelvesetToTheReview()
-        {
-            using (var server = new ApiServerFolder())
-            {
-                server.LogIn("alice", "secret");
-                int reviewId = Server.Instance.ReviewService.CreateReview("Shelved fix", 7);
-                VersionControlServer tfs = TfsServerRegistry.AddCollection("http://tfs.invalid:8080/tfs", "Main");
-                try
-                {
-                    tfs.AddChangeset("alice", "Alice", "Parser", DateTime.Now).AddChange("$/Proj/parser.cs", ChangeType.Add, "one\n");
-                    Shelveset shelveset = tfs.AddShelveset("fix", "alice", "Alice", "Fix the parser", DateTime.Now)
-                        .AddChange("$/Proj/parser.cs", ChangeType.Edit, "one\ntwo\n");
-                    var data = new ScmWizardData();
-                    data.TfsData.ShelvesetsList.Add(new ShelvesetInfo(shelveset));
-
-                    Assert.True(new ReviewMaterialsUploader().Upload(data, reviewId, false));
-                }
-                finally
-                {
-                    TfsServerRegistry.Clear();
-                }
-
-                ConsolidatedChangelist changelist = UploadedChangelist(reviewId);
-                Assert.Equal("Fix the parser", changelist.description);
-                ReviewSummaryFile file = changelist.reviewSummaryFiles.Single();
-                Assert.Equal("$/Proj/parser.cs", file.path);
-                Assert.Equal(new[] { 1, 0, 0 }, new[] { file.linesAdded, file.linesModified, file.linesDeleted });
-            }
-        }
     }
 }

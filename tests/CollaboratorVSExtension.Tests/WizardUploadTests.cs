@@ -1,11 +1,8 @@
 using System;
 using System.IO;
 using System.Linq;
-using Microsoft.TeamFoundation.Client;
-using Microsoft.TeamFoundation.VersionControl.Client;
 using RalneRex.Collaborator.Api;
 using RalneRex.Collaborator.Api.Json.Review;
-using RalneRex.Collaborator.SCM.TFS;
 using RalneRex.Collaborator.Wizards.AddMaterials.Common.ChooseReview;
 using RalneRex.Collaborator.Wizards.AddMaterials.Scm;
 using Xunit;

@@ -29,6 +29,7 @@ namespace CollaboratorVSExtension.Tests
             // Setting the model starts a refresh in the background (it needs WPF and ends at once
             // here); a role set while it runs is not sent, by design.
             Thread.Sleep(300);
+            SpinWait.SpinUntil(() => !viewModel.IsUpdating, 10000);
             return viewModel;
         }
 

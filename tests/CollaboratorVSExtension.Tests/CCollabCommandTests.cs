@@ -36,23 +36,6 @@ namespace CollaboratorVSExtension.Tests
             }
         }
 
-        private static string Git(string repository, string arguments)
-        {
-            var startInfo = new ProcessStartInfo("git", arguments)
-            {
-                WorkingDirectory = repository,
-                UseShellExecute = false,
-                RedirectStandardOutput = true
-            };
-            using (var process = Process.Start(startInfo))
-            {
-                string output = process.StandardOutput.ReadToEnd();
-                process.WaitForExit();
-                Assert.Equal(0, process.ExitCode);
-                return output.Trim();
-            }
-        }
-
         [Fact]
         public void LogsInOnlyWithTheSessionsPassword()
         {
@@ -76,17 +59,17 @@ namespace CollaboratorVSExtension.Tests
             {
                 string repository = server.Root + "-repo";
                 Directory.CreateDirectory(repository);
-                Git(repository, "init -q");
-                Git(repository, "config user.name \"Al Author\"");
-                Git(repository, "config user.email al@example.org");
+                WizardGitTests.Git(repository, "init -q");
+                WizardGitTests.Git(repository, "config user.name \"Al Author\"");
+                WizardGitTests.Git(repository, "config user.email al@example.org");
                 File.WriteAllText(Path.Combine(repository, "parser.cs"), "one\ntwo\n");
-                Git(repository, "add parser.cs");
-                Git(repository, "commit -q -m First");
+                WizardGitTests.Git(repository, "add parser.cs");
+                WizardGitTests.Git(repository, "commit -q -m First");
                 File.WriteAllText(Path.Combine(repository, "parser.cs"), "one\n2\nthree\n");
                 File.WriteAllText(Path.Combine(repository, "lexer.cs"), "lex\n");
-                Git(repository, "add parser.cs lexer.cs");
-                Git(repository, "commit -q -m \"Parse numbers\"");
-                string head = Git(repository, "rev-parse HEAD");
+                WizardGitTests.Git(repository, "add parser.cs lexer.cs");
+                WizardGitTests.Git(repository, "commit -q -m \"Parse numbers\"");
+                string head = WizardGitTests.Git(repository, "rev-parse HEAD");
 
                 server.LogIn("alice", "secret");
                 Assert.Equal(0, client.Run(CCollabHelper.CreateLoginCommand()));

@@ -16,7 +16,8 @@ namespace CollaboratorVSExtension.Tests
         private static readonly string GitExecutable = Environment.GetEnvironmentVariable("PATH")
             .Split(Path.PathSeparator).Select(dir => Path.Combine(dir, "git")).First(File.Exists);
 
-        private static string Git(string repository, string arguments)
+        /// <summary>Runs git in the repository and returns its output; used by the ccollab tests too.</summary>
+        internal static string Git(string repository, string arguments)
         {
             var startInfo = new ProcessStartInfo(GitExecutable, arguments)
             {

@@ -50,10 +50,6 @@ namespace RalneRex.Collaborator
     // This attribute is needed to let the shell know that this package exposes some menus.
     [ProvideMenuResource("Menus.ctmenu", 1)]
 
-    // Loaded once a solution is open, so the code editor's margins (MEF parts that read
-    // CollaboratorPackage.Instance) find the package and its saved options.
-    [ProvideAutoLoad(VSConstants.UICONTEXT.SolutionExists_string)]
-
     #region Standard toolwindows registration
 
     // This attribute registers a tool window exposed by this package.
@@ -210,6 +206,14 @@ namespace RalneRex.Collaborator
             {
                 _solutionEventsHandler = new SolutionEventsHandler();
                 _solution.AdviseSolutionEvents(_solutionEventsHandler, out _solutionEventsCookie);
+
+                // A solution opened before the package loaded raised no event: list it now.
+                object isOpen;
+                if (ErrorHandler.Succeeded(_solution.GetProperty((int)__VSPROPID.VSPROPID_IsSolutionOpen, out isOpen))
+                    && isOpen is bool && (bool)isOpen)
+                {
+                    _solutionEventsHandler.OnAfterOpenSolution(null, 0);
+                }
             }
 
             // The events object is kept in a field: the shell stops raising events on it once it
@@ -543,6 +547,11 @@ namespace RalneRex.Collaborator
             if (disposing)
             {
                 VSColorTheme.ThemeChanged -= VSColorTheme_ThemeChanged;
+            }
+            if (_windowEvents != null)
+            {
+                _windowEvents.WindowActivated -= RtcUtils.WindowEvents_WindowActivated;
+                _windowEvents = null;
             }
 
             base.Dispose(disposing);

@@ -10,6 +10,7 @@ using Microsoft.VisualStudio.Text.Editor;
 using Microsoft.VisualStudio.Text.Differencing;
 using Microsoft.VisualStudio.Text.Projection;
 using Microsoft.VisualStudio.Shell;
+using Microsoft.VisualStudio.Shell.Interop;
 using Microsoft.VisualStudio.ComponentModelHost;
 
 using RalneRex.Collaborator.SDK;
@@ -103,6 +104,14 @@ namespace RalneRex.Collaborator.VisualStudio.Controls.CodeEditor
         private UIElement CreateMainPanel()
         {
             _fileConversationView = new FileConversationView(_diffViewer, _textView, _fileName);
+            if (CollaboratorPackage.Instance == null)
+            {
+                // The shell loads the package on demand; the margin needs its options first.
+                var shell = (IVsShell)Package.GetGlobalService(typeof(SVsShell));
+                Guid packageGuid = new Guid(GuidList.guid_CollaboratorIntegration);
+                IVsPackage package;
+                shell.LoadPackage(ref packageGuid, out package);
+            }
             OptionsViewPage viewPage = CollaboratorPackage.Instance.GetDialogPage<OptionsViewPage>();
             _fileConversationView.UseModernStyle(viewPage.EnableModernStyle);
 

@@ -547,11 +547,11 @@ namespace RalneRex.Collaborator
             if (disposing)
             {
                 VSColorTheme.ThemeChanged -= VSColorTheme_ThemeChanged;
-            }
-            if (_windowEvents != null)
-            {
-                _windowEvents.WindowActivated -= RtcUtils.WindowEvents_WindowActivated;
-                _windowEvents = null;
+                if (_windowEvents != null)
+                {
+                    _windowEvents.WindowActivated -= RtcUtils.WindowEvents_WindowActivated;
+                    _windowEvents = null;
+                }
             }
 
             base.Dispose(disposing);

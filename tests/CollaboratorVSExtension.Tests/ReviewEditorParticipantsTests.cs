@@ -52,5 +52,26 @@ namespace CollaboratorVSExtension.Tests
                 Assert.NotNull(Participant(reviewId, 1));
             }
         }
+
+        [Fact]
+        public void TakesAnUnassignedPoolSlot()
+        {
+            using (var server = new ApiServerFolder())
+            {
+                server.Write("groups.json", @"[ { ""guid"": ""g1"", ""title"": ""Core"", ""reviewPool"": true, ""members"": [ ""alice"" ] } ]");
+                server.LogIn("alice", "secret");
+                int reviewId = Server.Instance.ReviewService.CreateReview("Parser rewrite", 7);
+                Server.Instance.ReviewService.UpdateAssignments(reviewId,
+                    new List<Assignment> { new Assignment { poolGuid = "g1", role = Role.Reviewer } });
+                // The row tells an unassigned slot by its user's id 0.
+                ReviewParticipant slot = Participant(reviewId, 0);
+                Assert.Equal("Core", slot.poolGroup.title);
+                var take = new ParticipantActionsDescription(ViewModel(reviewId)) { ParticipantInfo = slot, TakeEnabled = true };
+
+                take.TakeAssignement();
+                Assert.Null(Participant(reviewId, 0));
+                Assert.Equal("reviewer", Participant(reviewId, 1).role.systemName);
+            }
+        }
     }
 }

@@ -645,6 +645,12 @@ namespace RalneRex.Collaborator.Api.Json.Review
         public int id { get; set; }
         public string title { get; set; }
         public ReviewRemoteSystemType type { get; set; }
+
+        // The Add Work Item dialog lists and filters remote systems by ToString().
+        public override string ToString()
+        {
+            return title;
+        }
     }
 
     public class ReviewRemoteSystemItem

@@ -390,7 +390,8 @@ namespace RalneRex.Collaborator.Api
                 title = _review.title,
                 creationDate = _review.creationDate,
                 completionDate = _review.completionDate,
-                group = ToGroupDescription(Group(_review.groupGuid)),
+                // The client reads the group's title without a null check: no group is an empty one.
+                group = ToGroupDescription(Group(_review.groupGuid)) ?? new GroupDescription { title = string.Empty },
                 reviewTemplate = _template,
                 reviewAccess = _review.accessPolicy,
                 customFieldValue = Values(_review.customFields, _template.reviewCustomFields),
@@ -423,7 +424,9 @@ namespace RalneRex.Collaborator.Api
             var mine = MyParticipation;
             var result = new ReviewParticipant
             {
-                user = ToUserInfo(user),
+                // The client reads the user without a null check and tells an unassigned slot by id 0.
+                user = ToUserInfo(user) ?? new UserInfo { login = string.Empty, fullName = string.Empty, email = string.Empty,
+                    guid = string.Empty, initials = string.Empty },
                 poolGroup = group == null ? null : new CreateGroupRequest { guid = group.guid, title = group.title },
                 role = RoleSettingsOf(participant),
                 displayName = user != null ? ToUserInfo(user).fullName : (group != null ? group.title : participant.poolGuid),

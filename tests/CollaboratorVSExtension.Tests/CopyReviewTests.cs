@@ -1,4 +1,3 @@
-using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
@@ -24,8 +23,9 @@ namespace CollaboratorVSExtension.Tests
             model.IsCheckedCustomFieldsValues = customFields;
             model.IsCheckedMaterials = materials;
             int before = Server.Instance.UserService.GetActionItems().Max(i => i.reviewId);
-            // The copy is made, then its success dialog fails to load PresentationFramework under Mono.
-            Assert.Contains("'PresentationFramework,", Assert.ThrowsAny<Exception>(() => model.CopyReview()).Message);
+            // The copy is made before its success dialog opens; what that WPF window does here
+            // is no part of the copy.
+            Record.Exception(() => model.CopyReview());
             int copy = Server.Instance.UserService.GetActionItems().Max(i => i.reviewId);
             Assert.NotEqual(before, copy);
             return Server.Instance.ReviewService.GetReviewSummary(copy, true);

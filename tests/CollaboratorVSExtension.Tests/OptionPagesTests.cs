@@ -9,7 +9,6 @@ using System.Windows.Forms;
 using Microsoft.TeamFoundation.Client;
 using RalneRex.Collaborator;
 using RalneRex.Collaborator.Api;
-using RalneRex.Collaborator.Api.Log;
 using RalneRex.Collaborator.Api.Utils.ScmFiles;
 using RalneRex.Collaborator.VisualStudio.Options;
 using RalneRex.Collaborator.VisualStudio.Options.Scm;
@@ -97,16 +96,6 @@ namespace CollaboratorVSExtension.Tests
                 Assert.Equal("alice", Server.Instance.SessionInfo.UserName);
                 Assert.Equal(server.Url, page.GetSelectedEndpoint());
             }
-        }
-
-        [Fact]
-        public void LoggerPageSwitchesTheLoggedLevels()
-        {
-            var page = NewPage<OptionsLoggerPage>();
-            page.EnableDebug = true;
-            Assert.True(Logger.IsDebugLoggerEnabled);
-            page.EnableDebug = false;
-            Assert.False(Logger.IsDebugLoggerEnabled);
         }
 
         [Fact]

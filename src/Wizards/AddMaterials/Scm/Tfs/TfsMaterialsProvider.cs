@@ -23,8 +23,9 @@ namespace RalneRex.Collaborator.Wizards.AddMaterials.Scm.Tfs
         public override void CreateSteps()
         {
             AddStep(new TfsSelectModeLogic());
-            AddStep(new ChooseTfsChangesetLogic());
-            AddStep(new ChooseTfsShelvesetLogic());
+            var changesetStep = new ChooseTfsChangesetLogic();
+            AddStep(changesetStep);
+            AddStep(new ChooseTfsShelvesetLogic(changesetStep));
             AddStep(new ChooseTfsChangedFilesLogic());
             AddStep(new AddLocalFilesLogic());
             AddStep(new ChooseReviewLogic());

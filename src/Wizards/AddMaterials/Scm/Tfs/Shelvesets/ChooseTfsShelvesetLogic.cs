@@ -11,6 +11,7 @@ using RalneRex.Collaborator.SDK.Wizard;
 using RalneRex.Collaborator.VisualStudio.Options;
 using RalneRex.Collaborator.Wizards.AddMaterials.Common.BaseSteps;
 using RalneRex.Collaborator.Wizards.AddMaterials.Common.LocalFiles;
+using RalneRex.Collaborator.Wizards.AddMaterials.Scm.Tfs.Changesets;
 
 #endregion
 
@@ -24,22 +25,23 @@ namespace RalneRex.Collaborator.Wizards.AddMaterials.Scm.Tfs.Shelvesets
     {
         public static Guid ID = new Guid("6E1C2F0A-3B7D-4C58-9A41-2D8E5F7B3C96");
 
-        private static string CANNOT_CONNECT_TO_SERVER = "Cannot connect to TFS server. Server name = {0}, Collection name = {1}";
-
         #region Fields
 
         private ChooseTfsShelvesetView _chooseTfsShelvesetView;
         private readonly ILogger _log;
+        private readonly ChooseTfsChangesetLogic _changesetStep;
 
         private ObservableCollection<ShelvesetInfo> _shelvesets = new ObservableCollection<ShelvesetInfo>();
         private string _dialogDescription;
-        private VersionControlServer _versionControlServer;
 
         #endregion
 
         #region Constructor
 
-        public ChooseTfsShelvesetLogic() : base(
+        /// <summary>
+        /// The collection is reached through the changeset step's connection.
+        /// </summary>
+        public ChooseTfsShelvesetLogic(ChooseTfsChangesetLogic changesetStep) : base(
             new WizardStepData
             {
                 Caption = Resources.c_step_caption_add_tfs_shelvesets,
@@ -50,6 +52,7 @@ namespace RalneRex.Collaborator.Wizards.AddMaterials.Scm.Tfs.Shelvesets
             })
         {
             _log = new Logger(GetType());
+            _changesetStep = changesetStep;
         }
 
         #endregion
@@ -78,27 +81,6 @@ namespace RalneRex.Collaborator.Wizards.AddMaterials.Scm.Tfs.Shelvesets
             DialogDescription = data.ServerUrl + "/" + data.CollectionName;
         }
 
-        /// <summary>
-        /// As in the changeset step, the URL form that authenticated in the select-mode step
-        /// decides how the collection is reached; the connection is made once.
-        /// </summary>
-        public VersionControlServer GetTFSServer()
-        {
-            ITfsData data = ScmWizardData.TfsData;
-            if (_versionControlServer == null)
-            {
-                if (data.IsVisualStudioOnline)
-                    _versionControlServer = TfsConnector.GetCollectionVersionControlServer(data.FullServerUrl, data.CollectionName, true);
-                else
-                    _versionControlServer = TfsConnector.GetCollectionVersionControlServer(data.ServerUrl, data.CollectionName, false);
-                if (_versionControlServer == null)
-                {
-                    _log.LogError(String.Format(CANNOT_CONNECT_TO_SERVER, data.FullServerUrl, data.CollectionName));
-                }
-            }
-            return _versionControlServer;
-        }
-
         #endregion
 
         #region Commands
@@ -111,7 +93,7 @@ namespace RalneRex.Collaborator.Wizards.AddMaterials.Scm.Tfs.Shelvesets
         {
             _shelvesets.Clear();
 
-            VersionControlServer vcServer = GetTFSServer();
+            VersionControlServer vcServer = _changesetStep.GetTFSServer();
             if (vcServer == null)
                 return;
 

@@ -3,6 +3,7 @@ namespace RalneRex.Collaborator.VisualStudio.Controls.DeveloperPanel
     using System;
     using System.Windows;
     using System.Windows.Controls;
+    using System.Windows.Documents;
     using System.Windows.Media;
     using System.Windows.Navigation;
 
@@ -67,6 +68,17 @@ namespace RalneRex.Collaborator.VisualStudio.Controls.DeveloperPanel
             // Item is assumed non-null here; clearing it to null would throw.
             FileName = Item.FileName;
             _border.Background = Item.Odd ? _oddBrush : null;
+            _openedDefectControl.Count = Item.OpenedDefectsCount;
+            _fixedDefectControl.Count = Item.FixedDefectsCount;
+            _commentControl.Count = Item.CommentsCount;
+
+            // A Hyperlink raises RequestNavigate only when NavigateUri is set; the handler opens
+            // the file instead of the address.
+            Hyperlink link = new Hyperlink(new Run(Item.LinkText));
+            link.RequestNavigate += FileName_RequestNavigate;
+            link.NavigateUri = new Uri("http://www.ralnerex.com");
+            _fileNameText.Inlines.Clear();
+            _fileNameText.Inlines.Add(link);
         }
 
         private void FileName_RequestNavigate(object sender, RequestNavigateEventArgs e)

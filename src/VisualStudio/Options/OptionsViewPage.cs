@@ -17,8 +17,8 @@ namespace RalneRex.Collaborator.VisualStudio.Options
         [Category(ViewCategory)]
         [DisplayName("Modern style")]
         [Description("Indicates whether the code editor margin shows conversations in the modern style")]
-        [DefaultValue(false)]
-        public bool EnableModernStyle { get; set; }
+        [DefaultValue(true)]
+        public bool EnableModernStyle { get; set; } = true;
 
         [Category(ViewCategory)]
         [DisplayName("Show full path")]

@@ -142,9 +142,12 @@ namespace CollaboratorVSExtension.Tests
                 {
                     var page = NewPage<OptionsScmPage>();
                     page.DefaultConfigurationFileName = "vanished";
+                    page.UseOpenSolutionPath = true;
                     window.OptionPage = page;
                     window.Initialize();
                     Assert.Equal("", page.DefaultConfigurationFileName);
+                    var useSolutionPath = Control<CheckBox>(window, "UseSolutionPathCheckBox");
+                    Assert.True(useSolutionPath.Checked);
 
                     var combo = Control<ComboBox>(window, "ConfigurationsComboBox");
                     combo.SelectedItem = combo.Items.Cast<object>()
@@ -152,8 +155,8 @@ namespace CollaboratorVSExtension.Tests
                     Click(window, "SetAsDefaultButton_Click");
                     Assert.Equal(key, page.DefaultConfigurationFileName);
 
-                    Control<CheckBox>(window, "UseSolutionPathCheckBox").CheckState = CheckState.Checked;
-                    Assert.True(page.UseOpenSolutionPath);
+                    useSolutionPath.CheckState = CheckState.Unchecked;
+                    Assert.False(page.UseOpenSolutionPath);
                 }
             }
             finally

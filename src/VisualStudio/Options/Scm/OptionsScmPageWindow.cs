@@ -243,6 +243,7 @@ namespace RalneRex.Collaborator.VisualStudio.Options.Scm
 
         public void Initialize()
         {
+            UseSolutionPathCheckBox.Checked = OptionPage.UseOpenSolutionPath;
             RefreshConfigurationsList();
         }
 

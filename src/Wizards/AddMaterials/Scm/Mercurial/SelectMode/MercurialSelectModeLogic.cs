@@ -5,13 +5,14 @@ using RalneRex.Collaborator.Wizards.AddMaterials.Common.BaseSteps;
 using RalneRex.Collaborator.Wizards.AddMaterials.Common.LocalFiles;
 using RalneRex.Collaborator.Wizards.AddMaterials.Scm.Common;
 using RalneRex.Collaborator.Wizards.AddMaterials.Scm.Mercurial.ChangedFiles;
+using RalneRex.Collaborator.Wizards.AddMaterials.Scm.Mercurial.Changelists;
 using RalneRex.Collaborator.SDK.Wizard;
 
 namespace RalneRex.Collaborator.Wizards.AddMaterials.Scm.Mercurial.SelectMode
 {
     /// <summary>
-    /// First Mercurial step: the user picks changed files or local files, and a click on a command
-    /// link moves straight on.
+    /// First Mercurial step: the user picks changed files, changelists or local files, and a click on
+    /// a command link moves straight on.
     /// </summary>
     internal class MercurialSelectModeLogic : BaseAddMaterialsStep, WizardCommandListener
     {
@@ -21,9 +22,10 @@ namespace RalneRex.Collaborator.Wizards.AddMaterials.Scm.Mercurial.SelectMode
 
         private WizardModeCommand _commandLinksCommand;
         private CommandLinkData _addChangesCommandLinkData;
+        private CommandLinkData _addChangeListCommandLinkData;
         private CommandLinkData _addLocalFilesCommandLinkData;
         /// <summary>
-        /// -1 matches neither link ID, so before a click no next step is found.
+        /// -1 matches no link ID, so before a click no next step is found.
         /// </summary>
         private int _wizardMode = -1;
 
@@ -40,8 +42,9 @@ namespace RalneRex.Collaborator.Wizards.AddMaterials.Scm.Mercurial.SelectMode
             })
         {
             _commandLinksCommand = new WizardModeCommand(this);
-            // The IDs 0 and 1 are stored in _wizardMode on click and compared in GetNextStepId.
+            // The IDs 0, 1 and 2 are stored in _wizardMode on click and compared in GetNextStepId.
             _addChangesCommandLinkData = new CommandLinkData(0, Resources.c_cl_text_AddChangedFiles, Resources.c_cl_notes_AddChangedFiles, _commandLinksCommand, false, false);
+            _addChangeListCommandLinkData = new CommandLinkData(2, Resources.c_cl_text_AddChangelists, Resources.c_cl_notes_AddChangelists, _commandLinksCommand, false, false);
             _addLocalFilesCommandLinkData = new CommandLinkData(1, Resources.c_cl_text_AddLocalFiles, Resources.c_cl_notes_AddLocalFiles, _commandLinksCommand, false, false);
         }
 
@@ -69,6 +72,9 @@ namespace RalneRex.Collaborator.Wizards.AddMaterials.Scm.Mercurial.SelectMode
 
             if (_wizardMode == _addChangesCommandLinkData.ID)
                 return ChooseMercurialChangedFilesLogic.ID;
+
+            if (_wizardMode == _addChangeListCommandLinkData.ID)
+                return ChooseMercurialChangelistLogic.ID;
 
             if (_wizardMode == _addLocalFilesCommandLinkData.ID)
                 return AddLocalFilesLogic.ID;
@@ -105,6 +111,15 @@ namespace RalneRex.Collaborator.Wizards.AddMaterials.Scm.Mercurial.SelectMode
                 return _addChangesCommandLinkData;
             }
             set { SetProperty(ref _addChangesCommandLinkData, value); }
+        }
+
+        public CommandLinkData AddChangeListCommandLinkData
+        {
+            get
+            {
+                return _addChangeListCommandLinkData;
+            }
+            set { SetProperty(ref _addChangeListCommandLinkData, value); }
         }
 
         public CommandLinkData AddLocalFilesCommandLinkData

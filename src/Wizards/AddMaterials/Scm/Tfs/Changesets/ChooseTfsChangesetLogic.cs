@@ -149,6 +149,7 @@ namespace RalneRex.Collaborator.Wizards.AddMaterials.Scm.Tfs.Changesets
                 
             TeamProject[] projectsList = versionControlServer.GetAllTeamProjects(true);
 
+            _projects.Clear();
             _projects.Add(new ProjectName("<All Projects>", "$/"));
 
             // put the TeamProjects into the tree

@@ -37,12 +37,6 @@ namespace Microsoft.TeamFoundation.Client
             return collection.GetService<VersionControlServer>();
         }
 
-        /// <summary>Forgets every server.</summary>
-        public static void Clear()
-        {
-            _servers.Clear();
-        }
-
         internal static List<TfsTeamProjectCollection> GetCollections(Uri serverUri)
         {
             List<TfsTeamProjectCollection> collections;

@@ -252,39 +252,9 @@ namespace Microsoft.TeamFoundation.VersionControl.Client
             get { return _folders.ToArray(); }
         }
 
-        /// <summary>Maps the server folder to the local folder and returns the workspace.</summary>
-        public Workspace Map(string serverItem, string localItem)
-        {
-            _folders.Add(new WorkingFolder(serverItem, localItem));
-            return this;
-        }
-
-        /// <summary>
-        /// Records a pending change of the local file and returns the workspace; the file's server
-        /// path comes from the mapping of the folder that holds it.
-        /// </summary>
-        public Workspace AddPendingChange(string localItem, ChangeType changeType)
-        {
-            WorkingFolder folder = _folders.FirstOrDefault(f => IsInside(localItem, f.LocalItem));
-            if (folder == null)
-            {
-                throw new ArgumentException(String.Format("{0} is not mapped in workspace {1}.", localItem, Name));
-            }
-            string relativePath = localItem.Substring(folder.LocalItem.TrimEnd('/', '\\').Length + 1).Replace('\\', '/');
-            _pendingChanges.Add(_server.NewPendingChange(folder.ServerItem.TrimEnd('/') + "/" + relativePath, localItem, changeType, false, null));
-            return this;
-        }
-
         public PendingChange[] GetPendingChanges()
         {
             return _pendingChanges.ToArray();
-        }
-
-        private static bool IsInside(string path, string folder)
-        {
-            folder = folder.TrimEnd('/', '\\');
-            return path.Length > folder.Length && path.StartsWith(folder, StringComparison.OrdinalIgnoreCase)
-                && (path[folder.Length] == '/' || path[folder.Length] == '\\');
         }
     }
 

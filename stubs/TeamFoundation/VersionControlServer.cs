@@ -58,13 +58,6 @@ namespace Microsoft.TeamFoundation.VersionControl.Client
 
         #region Filling the server
 
-        public TeamProject AddTeamProject(string name)
-        {
-            var teamProject = new TeamProject(name);
-            _teamProjects.Add(teamProject);
-            return teamProject;
-        }
-
         /// <summary>Commits a new changeset, numbered after the last one; add its changes with Changeset.AddChange.</summary>
         public Changeset AddChangeset(string owner, string ownerDisplayName, string comment, DateTime creationDate)
         {
@@ -79,14 +72,6 @@ namespace Microsoft.TeamFoundation.VersionControl.Client
             var shelveset = new Shelveset(this, name, owner, ownerDisplayName, comment, creationDate);
             _shelvesets.Add(shelveset);
             return shelveset;
-        }
-
-        /// <summary>Creates a workspace; map its folders and add its pending changes through the workspace.</summary>
-        public Workspace AddWorkspace(string name, string owner, string computer)
-        {
-            var workspace = new Workspace(this, name, owner, computer);
-            _workspaces.Add(workspace);
-            return workspace;
         }
 
         #endregion

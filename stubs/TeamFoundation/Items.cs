@@ -1,7 +1,7 @@
 // Stand-in for the TFS client object model's version control data
 // (Microsoft.TeamFoundation.VersionControl.Client): changesets and their changes to items,
-// shelvesets, workspaces with their mappings and pending changes, team projects and identities,
-// held in memory by the VersionControlServer stand-in.
+// shelvesets and identities, held in memory by the VersionControlServer stand-in; the types of
+// team projects and workspaces, of which it holds none.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -19,12 +19,11 @@ namespace Microsoft.TeamFoundation.VersionControl.Client
         public string UniqueName { get; }
     }
 
+    /// <summary>The stand-in's server holds no team projects, so none is ever made.</summary>
     public class TeamProject
     {
-        internal TeamProject(string name)
+        private TeamProject()
         {
-            Name = name;
-            ServerItem = "$/" + name;
         }
 
         public string Name { get; }
@@ -227,46 +226,30 @@ namespace Microsoft.TeamFoundation.VersionControl.Client
         }
     }
 
+    /// <summary>The stand-in's server holds no workspaces, so none is ever made.</summary>
     public class Workspace
     {
-        private readonly VersionControlServer _server;
-        private readonly List<WorkingFolder> _folders = new List<WorkingFolder>();
-        private readonly List<PendingChange> _pendingChanges = new List<PendingChange>();
-
-        internal Workspace(VersionControlServer server, string name, string ownerName, string computer)
+        private Workspace()
         {
-            _server = server;
-            Name = name;
-            OwnerName = ownerName;
-            Computer = computer;
         }
-
-        internal string Name { get; }
-
-        internal string OwnerName { get; }
-
-        internal string Computer { get; }
 
         public WorkingFolder[] Folders
         {
-            get { return _folders.ToArray(); }
+            get { return new WorkingFolder[0]; }
         }
 
         public PendingChange[] GetPendingChanges()
         {
-            return _pendingChanges.ToArray();
+            return new PendingChange[0];
         }
     }
 
+    /// <summary>A workspace's mapping; the stand-in holds no workspaces, so none is ever made.</summary>
     public class WorkingFolder
     {
-        internal WorkingFolder(string serverItem, string localItem)
+        private WorkingFolder()
         {
-            ServerItem = serverItem;
-            LocalItem = localItem;
         }
-
-        internal string ServerItem { get; }
 
         public string LocalItem { get; }
     }

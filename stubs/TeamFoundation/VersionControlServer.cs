@@ -1,7 +1,7 @@
 // Stand-in for the TFS client object model's version control service
 // (Microsoft.TeamFoundation.VersionControl.Client): one server per project collection, holding
-// that collection's team projects, changesets, shelvesets and workspaces in memory, filled by a
-// caller (a test); every query computes its answer from that data.
+// that collection's changesets and shelvesets in memory, filled by a caller (a test); every query
+// computes its answer from that data, and it holds no team projects or workspaces.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -35,10 +35,8 @@ namespace Microsoft.TeamFoundation.VersionControl.Client
 
     public class VersionControlServer
     {
-        private readonly List<TeamProject> _teamProjects = new List<TeamProject>();
         private readonly List<Changeset> _changesets = new List<Changeset>();
         private readonly List<Shelveset> _shelvesets = new List<Shelveset>();
-        private readonly List<Workspace> _workspaces = new List<Workspace>();
         private readonly Dictionary<string, int> _itemIds = new Dictionary<string, int>(StringComparer.OrdinalIgnoreCase);
 
         internal VersionControlServer(TfsTeamProjectCollection collection)
@@ -76,9 +74,10 @@ namespace Microsoft.TeamFoundation.VersionControl.Client
 
         #endregion
 
+        /// <summary>This stand-in holds no team projects.</summary>
         public TeamProject[] GetAllTeamProjects(bool refresh)
         {
-            return _teamProjects.ToArray();
+            return new TeamProject[0];
         }
 
         public int GetLatestChangesetId()
@@ -126,10 +125,10 @@ namespace Microsoft.TeamFoundation.VersionControl.Client
                 .ToArray();
         }
 
-        /// <summary>The workspaces with the given name, owner and computer; a null criterion matches any.</summary>
+        /// <summary>This stand-in holds no workspaces.</summary>
         public Workspace[] QueryWorkspaces(string workspaceName, string workspaceOwner, string computer)
         {
-            return _workspaces.Where(w => Matches(workspaceName, w.Name) && Matches(workspaceOwner, w.OwnerName) && Matches(computer, w.Computer)).ToArray();
+            return new Workspace[0];
         }
 
         /// <summary>The shelvesets with the given name and owner; a null criterion matches any.</summary>

@@ -48,8 +48,8 @@ namespace RalneRex.Collaborator.Commands
         {
             // Execute the request to add files to the review
             Task<bool> task = (new AddFilesCommand(reviewId, files, commitMessage)).ExecuteAsync(progressMonitor);
-            // This check only catches a task that has already faulted by this point; a failure
-            // raised later in the upload is not logged here and the method still returns true.
+            // This check catches a task that has already faulted by this point; a failure
+            // raised later in the upload is checked after the wait below.
             if (task.Exception != null)
             {
                 log.LogException(task.Exception);
@@ -69,11 +69,18 @@ namespace RalneRex.Collaborator.Commands
                 // Cancellation is passed on through the monitor's token source only after the user
                 // has cancelled, which lets the pending request stop.
                 progressMonitor.CancellationTokenSource.Cancel();
+                return false;
             }
 
-            // True means the request was started and not faulted at once; it does not mean the
-            // server accepted the files.
-            return true;
+            if (task.Exception != null)
+            {
+                log.LogException(task.Exception);
+                log.ShowError(task.Exception.InnerException.Message);
+                return false;
+            }
+
+            // True means the upload completed and the server returned a non-empty result.
+            return task.Status == TaskStatus.RanToCompletion && task.Result;
         }
 
         public async override Task<bool> ExecuteAsync(IProgressMonitor progressMonitor)

@@ -151,7 +151,7 @@ namespace RalneRex.Collaborator.Dialogs
             {
                 // _groups can be null when the server returned none, and this loop needs a
                 // non-null list.
-                foreach (GroupDescription group in _groups)
+                foreach (GroupDescription group in _groups ?? new List<GroupDescription>())
                 {
                     if (CanGroupParticipate(group))
                         groups.Add(new ParticipantItem(group.guid, group.title, isGroup));

@@ -235,8 +235,8 @@ namespace RalneRex.Collaborator.ReviewSummaryEditor.ChecklistCustomFields
         #region Update
 
         /// <summary>
-        /// Both values are read on the calling thread. Update then hands them to the dispatcher, so
-        /// the server call stays off the UI thread.
+        /// Both values are read on the calling thread. Update reads the server fields off the UI
+        /// thread and decides on rebuilding the items on the dispatcher.
         /// </summary>
         protected UpdateParams GetUpdateParams()
         {
@@ -369,9 +369,13 @@ namespace RalneRex.Collaborator.ReviewSummaryEditor.ChecklistCustomFields
         protected override void Update()
         {
             UpdateReviewItems();
-            var updateParams = GetUpdateParams();
+            var selectedItemCustomFieldsFromServer = GetSelectedItemCustomFieldsFromServer();
 
-            Application.Current.Dispatcher.BeginInvoke((Action)(() => DoUpdate(updateParams)));
+            Application.Current.Dispatcher.BeginInvoke((Action)(() => DoUpdate(new UpdateParams()
+            {
+                shouldUpdateItems = ShouldUpdateItems(),
+                selectedItemCustomFieldsFromServer = selectedItemCustomFieldsFromServer
+            })));
         }
 
         #endregion

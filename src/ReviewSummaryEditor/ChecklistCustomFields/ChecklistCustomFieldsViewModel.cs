@@ -177,9 +177,9 @@ namespace RalneRex.Collaborator.ReviewSummaryEditor.ChecklistCustomFields
                 };
                 foreach (var customFieldTitle in CustomFieldTitles)
                 {
-                    // customFieldValue is not null-checked here, unlike in
+                    // customFieldValue is null-checked here, as in
                     // GetCheckListCustomFields.
-                    var customFieldValue = checklistItem.customFieldValue.Find(cfst => cfst.customFieldTitle.Equals(customFieldTitle));
+                    var customFieldValue = checklistItem.customFieldValue?.Find(cfst => cfst.customFieldTitle.Equals(customFieldTitle));
                     if (customFieldValue == null)
                     {
                         newItem.CustomFieldValues.Add(string.Empty);

@@ -84,6 +84,8 @@ namespace RalneRex.Collaborator.ReviewSummaryEditor.DefectLog
 
 			// Same group pattern and column order as DefectLogHeaderControl; adding or reordering
 			// a column here needs the same change there.
+			ItemsGrid.Children.Clear();
+			ItemsGrid.ColumnDefinitions.Clear();
 			GridViewUtils gridViewUtils = new GridViewUtils(ItemsGrid, "DefectLogView_{0}_Group");
 
 			gridViewUtils.OneStarMinWidth = 90;

@@ -140,7 +140,7 @@ namespace RalneRex.Collaborator.ReviewSummaryEditor.Participants
 				UserInfo userInfo = null;
 
 				// Obtain full user information if it is available
-				if (userList != null)
+				if (userList != null && participantInfo.user != null)
 				{
 					// The user list may hold no match. userInfo then stays null and the e-mail
 					// falls back to the address on the participant's own user.
@@ -192,7 +192,7 @@ namespace RalneRex.Collaborator.ReviewSummaryEditor.Participants
 					// email settings
 
 					ParticipantName = participantInfo.displayName,
-					Email = userInfo == null ? ((UserInfo)participantInfo.user).email : userInfo.email,
+					Email = userInfo == null ? (participantInfo.user == null ? null : ((UserInfo)participantInfo.user).email) : userInfo.email,
 				};
 
 				// email button

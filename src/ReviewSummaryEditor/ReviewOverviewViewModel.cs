@@ -703,12 +703,12 @@ namespace RalneRex.Collaborator.ReviewSummaryEditor
             {
                 if (this.SetProperty(ref _reviewDeadlineDate, value, "ReviewDeadlineDate"))
                 {
-                    if (LockedObject != _reviewDeadlineDateLock)
+                    // A cleared date sends no edit.
+                    if (LockedObject != _reviewDeadlineDateLock && value.HasValue)
                     {
                         editReview request = CreateEditReviewRequest();
                         // The kind is made Unspecified so that the chosen date is sent as a
                         // wall-clock value and not converted between UTC and local time.
-                        // Value.Value throws when a user sets the date to null.
                         DateTime date = DateTime.SpecifyKind(value.Value, DateTimeKind.Unspecified);
                         request.deadline = date;
                         String errorMessage;

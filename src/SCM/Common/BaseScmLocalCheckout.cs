@@ -21,6 +21,7 @@ namespace RalneRex.Collaborator.SCM.Common
         /// </summary>
         public BaseScmLocalCheckout(IScmClientConfiguration clientConfig, string localPath, string serverPath, string localVersionName, State state, bool isLocallyModified, IScmVersion baseVersion)
         {
+            _clientConfiguration = clientConfig;
             _localPath = localPath;
             _depotPath = serverPath;
             _localVersionName = localVersionName;
@@ -33,7 +34,7 @@ namespace RalneRex.Collaborator.SCM.Common
         /// </summary>
         public IScmClientConfiguration GetClientConfiguration()
         {
-            // The constructor never assigns this field, so this returns null for every instance.
+            // Returns the configuration the constructor was given, which may be null.
             return _clientConfiguration;
         }
         /// <summary>

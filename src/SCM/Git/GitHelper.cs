@@ -4,6 +4,7 @@ using System.Diagnostics;
 using System.IO;
 using System.Globalization;
 using System.Text.RegularExpressions;
+using System.Threading.Tasks;
 
 using RalneRex.Collaborator.Api.Json.Review;
 using RalneRex.Collaborator.VisualStudio.Utils;
@@ -167,13 +168,12 @@ namespace RalneRex.Collaborator.SCM.Git
                 }
             }
 
+            // read git process output in the background so the timeout check below is reached
+            Task<string> outputTask = _gitProcess.StandardOutput.ReadToEndAsync();
+            Task<string> errorOutputTask = _gitProcess.StandardError.ReadToEndAsync();
+
             // wait a second for the process to exit
             bool processExit = _gitProcess.WaitForExit(1000);
-
-            // read git process output
-            string output = _gitProcess.StandardOutput.ReadToEnd();
-            // ReadToEnd returns only when git closes the stream.
-            string errorOutput = _gitProcess.StandardError.ReadToEnd();
             
             // in the case where not processExit - check process exit on 90% of max execution time
             if (!processExit && !WaitGitProcessForExit())
@@ -181,6 +181,10 @@ namespace RalneRex.Collaborator.SCM.Git
                 ErrorMessage = c_msg_gitCommandExecutingTooManyTime;
                 return false;
             }
+
+            // The reads complete once git has exited and closed its streams.
+            string output = outputTask.Result;
+            string errorOutput = errorOutputTask.Result;
 
             // True means the commit is on at least one local or remote branch: git printed a
             // branch, wrote nothing to the error stream and exited with 0. The return value only

@@ -98,7 +98,7 @@ namespace RalneRex.Collaborator.SCM.TFS
                 source = Api.Json.Review.Source.scm,
                 localPath = null,
                 scmPath = previousChange.Item.ServerItem,
-                scmVersionName = previousChange.Item.ItemId.ToString(),
+                scmVersionName = previousChangeset.ChangesetId.ToString(),
                 md5 = GetMD5HashFromFile(fileName),
                 commitInfo = new CommitInfo()
                 {
@@ -261,8 +261,8 @@ namespace RalneRex.Collaborator.SCM.TFS
                         changedFileVersion.source = Api.Json.Review.Source.scm;
                         changedFileVersion.localPath = null;
                         changedFileVersion.scmPath = change.Item.ServerItem;
-                        // The after-change version is named by the changeset id, while the base
-                        // version is named by its item id.
+                        // The after-change version is named by the changeset id, and the base
+                        // version by the id of its own earlier changeset.
                         changedFileVersion.scmVersionName = changesetInfo.Id;
                         changedFileVersion.md5 = GetMD5HashFromFile(tempFileName);
                         if (!alreadyArchivedFiles.ContainsKey(changedFileVersion.md5))

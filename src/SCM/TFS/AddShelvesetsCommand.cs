@@ -94,8 +94,7 @@ namespace RalneRex.Collaborator.SCM.TFS
         /// <returns></returns>
         public static bool UploadShelvesets(int reviewId, List<ShelvesetInfo> shelvesets, ILogger log, IProgressMonitor progressMonitor)
         {
-            // As with changesets, a true return only means the background upload started without
-            // an immediate exception.
+            // A true return means the background upload completed and reported success.
             Task<bool> backgroundTask = new AddShelvesetsCommand(reviewId, shelvesets).ExecuteAsync(progressMonitor);
             if (backgroundTask.Exception != null)
             {
@@ -114,8 +113,15 @@ namespace RalneRex.Collaborator.SCM.TFS
             {
                 // signal the cancellation for this HTTP request
                 progressMonitor.CancellationTokenSource.Cancel();
+                return false;
             }
-            return true;
+            if (backgroundTask.Exception != null)
+            {
+                log.LogException(backgroundTask.Exception);
+                log.ShowError(backgroundTask.Exception.InnerException.Message);
+                return false;
+            }
+            return !backgroundTask.IsCanceled && backgroundTask.Result;
         }
 
         /// <summary>

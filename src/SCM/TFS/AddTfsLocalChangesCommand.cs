@@ -126,10 +126,16 @@ namespace RalneRex.Collaborator.SCM.TFS
          if (progressMonitor.HasCanceled)
          {
             progressMonitor.CancellationTokenSource.Cancel();
+            return false;
          }
-         // The task's own Boolean result is never read, so true means only that the command was
-         // started without an immediate fault.
-         return true;
+         if (task.IsFaulted)
+         {
+            log.LogException(task.Exception);
+            log.ShowError(task.Exception.InnerException.Message);
+            return false;
+         }
+         // The task's own Boolean result decides the outcome; a cancelled task counts as failure.
+         return task.Status == TaskStatus.RanToCompletion && task.Result;
       }
 
       /// <summary>

@@ -110,8 +110,12 @@ namespace RalneRex.Collaborator.SCM.TFS
       public static bool LoadFileContent(string baseFile, string fullServerUrl, string serverUrl, string collectionName, bool isVisualStudioOnline, string itemName)
       {
          // The full URL is used for Visual Studio Online and the bare server URL for TFS. A null
-         // result from this call makes the loop below throw.
+         // result from this call is reported as false.
          var collectionVCS = GetCollectionVersionControlServer(isVisualStudioOnline? fullServerUrl : serverUrl, collectionName, isVisualStudioOnline);
+         if (collectionVCS == null)
+         {
+            return false;
+         }
 
          // Only the first change whose server path matches itemName exactly, including case, is
          // downloaded to baseFile.

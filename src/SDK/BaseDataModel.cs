@@ -211,15 +211,18 @@ namespace RalneRex.Collaborator.SDK
         {
             if (!IsDisposed)
             {
-                _updateTimer.Tick += (o, e) =>
-                {
-                    StopTimer();
-                    PerformUpdate();
-                };
+                _updateTimer.Tick -= OnUpdateTimerTick;
+                _updateTimer.Tick += OnUpdateTimerTick;
                 // Interval of 0 h 0 m 2 s with the default setting.
                 _updateTimer.Interval = new TimeSpan(0, 0, _updateIntervalInSec);
                 _updateTimer.Start();
             }
+        }
+
+        private void OnUpdateTimerTick(object sender, EventArgs e)
+        {
+            StopTimer();
+            PerformUpdate();
         }
         #endregion
 
@@ -246,16 +249,23 @@ namespace RalneRex.Collaborator.SDK
             // disposed and IsDisposed stays false.
             if (Monitor.TryEnter(disposeLock, 2000))
             {
-                DoDispose();
-                if (_updateTimer != null)
+                try
                 {
-                    _updateTimer.Stop();
-                    _updateTimer = null;
+                    DoDispose();
+                    if (_updateTimer != null)
+                    {
+                        _updateTimer.Stop();
+                        _updateTimer = null;
+                    }
+                    if (_backgroundWorker != null)
+                    {
+                        _backgroundWorker.Dispose();
+                        _backgroundWorker = null;
+                    }
                 }
-                if (_backgroundWorker != null)
+                finally
                 {
-                    _backgroundWorker.Dispose();
-                    _backgroundWorker = null;
+                    Monitor.Exit(disposeLock);
                 }
             }
         }

@@ -173,6 +173,11 @@ namespace RalneRex.Collaborator.SDK.Controls
 
 		private bool FilterPredicate(object value)
 		{
+			// Only the last delegate's result reaches the view, so other filters are applied here.
+			if (!PassesOtherFilters(value))
+			{
+				return false;
+			}
 			// The list is filtered only while it was opened by typing. Opening it another way
 			// shows all items.
 			if (!_forciblyOpened)
@@ -189,6 +194,23 @@ namespace RalneRex.Collaborator.SDK.Controls
 			}
 			// Case-insensitive substring match. For example, "rev" matches "Code Review".
 			return value.ToString().ToLower().Contains(Text.ToLower());
+		}
+
+		private bool PassesOtherFilters(object value)
+		{
+			ICollectionView view = CollectionViewSource.GetDefaultView(ItemsSource);
+			if (view == null || view.Filter == null)
+			{
+				return true;
+			}
+			foreach (Predicate<object> filter in view.Filter.GetInvocationList())
+			{
+				if (!(filter.Target is AutoCompleteCombobox) && !filter(value))
+				{
+					return false;
+				}
+			}
+			return true;
 		}
 
 		private bool _forciblyOpened;

@@ -88,6 +88,9 @@ namespace RalneRex.Collaborator.SDK
             ExternalId = prototypeItem.ExternalId;
             Id = prototypeItem.Id;
             IdToDisplay = prototypeItem.IdToDisplay;
+            IsAlternate = prototypeItem.IsAlternate;
+            Location = prototypeItem.Location;
+            Origin = prototypeItem.Origin;
             LineIndex = prototypeItem.LineIndex;
             State = prototypeItem.State;
             StateImage = prototypeItem.StateImage;

@@ -65,12 +65,14 @@ namespace RalneRex.Collaborator.SDK.Wizard
             Guid nextStepId = this.CurrentStepId;
             while (nextStepId != Guid.Empty)
             {
+                bool matched = false;
                 foreach (var step in _steps)
                 {
                     // A step that is skipped because it is disabled still picks the next id
                     // through its own GetNextStepId.
                     if (step.IsStepId(nextStepId))
                     {
+                        matched = true;
                         nextStepId = step.GetNextStepId(nextStepId);
                         // An unknown id counts as disabled, so the loop starts again looking for
                         // it.
@@ -81,6 +83,10 @@ namespace RalneRex.Collaborator.SDK.Wizard
                         }
                         return nextStepId;
                     }
+                }
+                if (!matched)
+                {
+                    return Guid.Empty;
                 }
             }
             return Guid.Empty;

@@ -16,12 +16,13 @@ namespace RalneRex.Collaborator.VisualStudio.CodeEditor {
 
             if (conversation != null) {
                 Locator locator;
+                // The line comes from the locator found for this version; originLocator is used
+                // only when no such locator exists.
+                _lineNumber = conversation.originLocator.lineNumber;
                 if (GetFileLocator(out locator)) {
                     ConversationCaption = ApiUtils.GetLocationDisplayString(locator, null);
+                    _lineNumber = locator.lineNumber;
                 }
-                // The line comes from originLocator, not from the locator found for this version,
-                // which only sets the caption.
-                _lineNumber = conversation.originLocator.lineNumber;
             }
         }
 

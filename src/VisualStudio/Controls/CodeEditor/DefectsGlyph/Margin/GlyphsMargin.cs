@@ -60,6 +60,9 @@ namespace RalneRex.Collaborator.VisualStudio.Controls.CodeEditor.DefectsGlyph.Ma
         public void Refresh() {
             if (_glyphsMarginControl != null) {
                 _glyphsMarginControl.UpdateData();
+                DefectsGlyphFileModel dm;
+                if (DefectsGlyphManager.Instance.Contains(_fileName, out dm) && (dm.GetDefects().Count != 0 || dm.GetComments().Count != 0))
+                    Visibility = Visibility.Visible;
                 _glyphsMarginControl.InvalidateVisual();
             }
         }

@@ -210,9 +210,9 @@ namespace RalneRex.Collaborator.VisualStudio.Controls.CodeEditor
         {
             if (_isDisposed == false)
             {
-                // Margins that returned early have no file name and registered nothing, so there
-                // is nothing to remove.
-                if (!string.IsNullOrEmpty(_fileName))
+                // Margins that returned early built no conversation view and registered nothing, so
+                // there is nothing to remove.
+                if (_fileConversationView != null)
                 {
                     // Disposing the margin also drops the file's glyph model from the manager.
                     DefectsGlyphManager.Instance.RemoveFileModel(_fileName);

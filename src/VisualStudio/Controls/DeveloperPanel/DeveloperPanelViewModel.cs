@@ -167,7 +167,25 @@ namespace RalneRex.Collaborator.VisualStudio.Controls.DeveloperPanel
             {
                 normalizedPath2 = PathHelper.NormalizePath(reviewFileItem.FullPath, true);
             }
-            return normalizedPath1.EndsWith(normalizedPath2) || normalizedPath2.EndsWith(normalizedPath1);
+            if (String.IsNullOrEmpty(normalizedPath1) || String.IsNullOrEmpty(normalizedPath2))
+            {
+                return false;
+            }
+            return EndsWithPath(normalizedPath1, normalizedPath2) || EndsWithPath(normalizedPath2, normalizedPath1);
+        }
+
+        private static bool EndsWithPath(string path, string suffix)
+        {
+            if (!path.EndsWith(suffix))
+            {
+                return false;
+            }
+            if (path.Length == suffix.Length)
+            {
+                return true;
+            }
+            char previous = path[path.Length - suffix.Length - 1];
+            return previous == '/' || previous == '\\';
         }
 
         private void UpdateItems()

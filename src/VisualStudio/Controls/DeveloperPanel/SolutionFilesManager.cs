@@ -71,6 +71,13 @@ namespace RalneRex.Collaborator.VisualStudio.Controls.DeveloperPanel
         /// </summary>
         private bool loadSubItems(ProjectItem parentProjectItem)
         {
+            Project subProject = parentProjectItem.SubProject;
+            if (subProject != null)
+            {
+                _solutionFileItems.Add(new SolutionFileItem(subProject.Name, subProject.UniqueName));
+                loadProjectItems(subProject);
+                return true;
+            }
             ProjectItems parentProjectItems = parentProjectItem.ProjectItems;
             if (parentProjectItems == null)
                 return true;

@@ -37,6 +37,6 @@ namespace RalneRex.Collaborator.VisualStudio.Options.Scm.Git
         }
 
         [DefaultValueAttribute(true)]
-        public bool UseCommitVerifier { get; set; }
+        public bool UseCommitVerifier { get; set; } = true;
     }
 }

@@ -29,10 +29,10 @@ namespace RalneRex.Collaborator.VisualStudio.Options.Scm.Tfs
         }
 
         /// <summary>
-        /// DefaultValue only informs designers and settings persistence about the default; it does
-        /// not assign true to the property.
+        /// DefaultValue only informs designers and settings persistence about the default; the
+        /// initializer gives the property that value.
         /// </summary>
         [DefaultValue(true)]
-        public bool ShowOnlyCurrentUserData { get; set; }
+        public bool ShowOnlyCurrentUserData { get; set; } = true;
     }
 }

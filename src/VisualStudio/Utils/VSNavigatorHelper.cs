@@ -292,6 +292,8 @@ namespace RalneRex.Collaborator.VisualStudio.Utils
             {
                 Version previousVersion, lastVersion;
                 VSNavigatorHelper.GetVersionsFromReviewFile(reviewFile, out previousVersion, out lastVersion);
+                if (lastVersion == null)
+                    return false;
 
                 DefectsGlyphManager.Instance.CreateFileModel(filePath, lastVersion.id, ReviewHelper.GetReviewDataModel(reviewFile.reviewId), isUserFile, out fileModel);
             }

@@ -67,7 +67,7 @@ namespace RalneRex.Collaborator.Wizards.AddMaterials.Common.BaseSteps
          string shortModulePath = null;
          if (shouldCompress)
          {
-            shortModulePath = GetParentPath(shortestPath);
+            shortModulePath = GetParentPath(shortestPath) ?? string.Empty;
             workingfilePath = workingfilePath.Substring(shortModulePath.Length, workingfilePath.Length - shortModulePath.Length);
          }
 
@@ -180,6 +180,10 @@ namespace RalneRex.Collaborator.Wizards.AddMaterials.Common.BaseSteps
          foreach (Tuple<string, string> modifiedFile in _modifiedFiles)
          {
             string fullFile = VSHelperUtils.UnquoteString(modifiedFile.Item1);
+            if (VSHelperUtils.IsContainIncorrectSymbols(fullFile))
+            {
+               continue;
+            }
             // With no selected location every file is shown; otherwise only files under it,
             // compared case-insensitively.
             if ((SelectedLocation == null) || fullFile.StartsWith(SelectedLocation, StringComparison.CurrentCultureIgnoreCase))

@@ -406,6 +406,7 @@ namespace RalneRex.Collaborator.Wizards.AddMaterials.Common.ChooseReview
             _isCreateNewReview = CreateReviewMode == CreateReviewMode.CreateNew;
             if (_isCreateNewReview)
             {
+                RemoveCreatedReview();
                 var arService = Server.ReviewService;
 
                 var isShowMessages = arService.Log.IsShowErrorMessage;

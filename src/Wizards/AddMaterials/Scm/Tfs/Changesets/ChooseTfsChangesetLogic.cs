@@ -284,13 +284,19 @@ namespace RalneRex.Collaborator.Wizards.AddMaterials.Scm.Tfs.Changesets
 
                     var ids = getIdList(ByIdsValue);
 
-                    // GetChangeset is called outside any try block, so a missing ID throws out of
-                    // this method.
+                    // Each GetChangeset call is guarded, so a missing ID is logged and skipped.
                     foreach (var id in ids)
                     {
-                        var changeset = vcServer.GetChangeset(id);
-                        if (!needShowOnlyCurrentUserChanges || string.Equals(changeset.Owner, author, StringComparison.CurrentCultureIgnoreCase))
-                            changesets.Add(changeset);
+                        try
+                        {
+                            var changeset = vcServer.GetChangeset(id);
+                            if (!needShowOnlyCurrentUserChanges || string.Equals(changeset.Owner, author, StringComparison.CurrentCultureIgnoreCase))
+                                changesets.Add(changeset);
+                        }
+                        catch (Exception exception)
+                        {
+                            _log.LogException(exception);
+                        }
                     }
                     
                     break;

@@ -126,11 +126,11 @@ namespace RalneRex.Collaborator.SCM.TFS
         /// <param name="changesets">List of changesets to add</param>
         /// <param name="log">Logger</param>
         /// <param name="progressMonitor">Progress monitor to show the state of the process</param>
-        /// <returns>False if the upload failed to start</returns>
+        /// <returns>False if the upload failed or was cancelled</returns>
         public static bool UploadChangesets(int reviewId, List<ChangesetInfo> changesets, ILogger log, IProgressMonitor progressMonitor)
         {
-            // The task runs on its own; the only synchronous failure checked here is an exception
-            // that had already faulted the task before it was returned.
+            // This check catches a task that has already faulted by this point; a failure raised
+            // later in the upload is checked after the wait below.
             Task<bool> backgroundTask = new AddChangesetsCommand(reviewId, changesets).ExecuteAsync(progressMonitor);
             if (backgroundTask.Exception != null)
             {
@@ -145,14 +145,19 @@ namespace RalneRex.Collaborator.SCM.TFS
                 System.Threading.Thread.Sleep(250);
             }
 
-            // On cancel the method still returns true: true here only means the upload started,
-            // not that it succeeded.
             if (progressMonitor.HasCanceled)
             {
                 // signal the cancellation for this HTTP request
                 progressMonitor.CancellationTokenSource.Cancel();
+                return false;
             }
-            return true;
+            if (backgroundTask.Exception != null)
+            {
+                log.LogException(backgroundTask.Exception);
+                log.ShowError(backgroundTask.Exception.InnerException.Message);
+                return false;
+            }
+            return !backgroundTask.IsCanceled && backgroundTask.Result;
         }
 
         /// <summary>

@@ -199,12 +199,9 @@ namespace RalneRex.Collaborator.ReviewSummaryEditor.ParticipantCustomFields
             // login.
             UpdateAllUsers();
 
-            UpdateReviewItems();
-
-            UpdateParams updateParams = GetUpdateParams();
-
-            // The rebuild is queued to the UI thread because it changes bound collections.
-            Application.Current.Dispatcher.BeginInvoke((Action)(() => DoUpdate(updateParams)));
+            // The base reads the participants and their fields here and queues the rebuild to the
+            // UI thread, because it changes bound collections.
+            base.Update();
         }
 
         #endregion

@@ -204,7 +204,7 @@ namespace RalneRex.Collaborator.ReviewSummaryEditor.ChecklistCustomFields
 
             foreach (var customFieldTitle in CustomFieldTitles)
             {
-                var customFieldValue = customFieldValues.Find(cfst => cfst.customFieldTitle.Equals(customFieldTitle));
+                var customFieldValue = customFieldValues?.Find(cfst => cfst.customFieldTitle.Equals(customFieldTitle));
                 if (customFieldValue != null)
                 {
                     value += string.Join(Environment.NewLine, customFieldValue.customFieldValue.ToArray());

@@ -138,9 +138,9 @@ namespace RalneRex.Collaborator.VisualStudio.Controls.DeveloperPanel
             foreach (var item in this.DeveloperPanelItems)
             {
                 string currentPath = PathHelper.NormalizePath(item.FullFilePath, true);
-                // Suffix match on normalized paths; a short stored path such as "a.cs" also
-                // matches "dir/ba.cs". The first match in list order wins.
-                if (PathHelper.NormalizePath(neededString, true).EndsWith(currentPath))
+                // Suffix match on whole path segments of normalized paths; a short stored path such
+                // as "a.cs" matches "dir/a.cs" but not "dir/ba.cs". The first match in list order wins.
+                if (!String.IsNullOrEmpty(currentPath) && EndsWithPath(PathHelper.NormalizePath(neededString, true), currentPath))
                 {
                     developerItem = item;
                     return true;

@@ -68,6 +68,7 @@ namespace CollaboratorVSExtension.Tests
 
                 var refused = await Assert.ThrowsAnyAsync<Exception>(() => new AddFilesCommand(99, files, "x").ExecuteAsync(new ProgressMonitor("Upload")));
                 Assert.Contains("99", refused.Message);
+                Assert.False(AddFilesCommand.UploadFiles(99, files, new Logger(GetType()), new ProgressMonitor("Upload", true), "x"));
 
                 int reviewId = Server.Instance.ReviewService.CreateReview("Cancelled", 7);
                 var monitor = new ProgressMonitor("Upload", true);

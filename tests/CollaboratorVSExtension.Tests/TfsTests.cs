@@ -7,6 +7,7 @@ using Microsoft.TeamFoundation.VersionControl.Client;
 using RalneRex.Collaborator.Api;
 using RalneRex.Collaborator.Api.Json.Review;
 using RalneRex.Collaborator.Api.Log;
+using RalneRex.Collaborator.SCM;
 using RalneRex.Collaborator.SCM.TFS;
 using RalneRex.Collaborator.Wizards.AddMaterials.Common.ChooseReview;
 using RalneRex.Collaborator.Wizards.AddMaterials.Scm;
@@ -51,6 +52,7 @@ namespace CollaboratorVSExtension.Tests
 
                 // The wizard's "by ids" search hands the uploader the server's changeset.
                 var changesets = new List<ChangesetInfo> { new ChangesetInfo(tfs.GetChangeset(2)) };
+                Assert.False(AddChangesetsCommand.UploadChangesets(99, changesets, new Logger(GetType()), new ProgressMonitor("Upload", true)));
                 Assert.True(AddChangesetsCommand.UploadChangesets(reviewId, changesets, new Logger(GetType()), new ProgressMonitor("Upload", true)));
 
                 ConsolidatedChangelist material = Material(reviewId);
@@ -89,6 +91,26 @@ namespace CollaboratorVSExtension.Tests
                 Assert.Equal(new[] { 0, 1, 0 }, new[] { a.linesAdded, a.linesModified, a.linesDeleted });
                 Assert.Equal("2:1\n", Versions(reviewId, a));
                 Assert.Equal("1:c\n", Versions(reviewId, c));
+            }
+        }
+
+        [Fact]
+        public void UploadsPendingChangesAndReportsARefusedUpload()
+        {
+            using (var server = new ApiServerFolder())
+            {
+                server.LogIn("alice", "secret");
+                int reviewId = Server.Instance.ReviewService.CreateReview("Pending", 7);
+                // The changed-files step hands the uploader each pending change with its content in a
+                // temp file.
+                var change = new ChangedFileInformation { Action = Action.ADD, LocalPath = "d.cs", ScmFilePath = "$/P/d.cs", CurrentFileContent = new TempFile() };
+                File.WriteAllText(change.CurrentFileContent.FileName, "d\n");
+                var changes = new List<ChangedFileInformation> { change };
+
+                Assert.False(AddTfsLocalChangesCommand.UploadLocalChanges("http://tfs:8080/tfs", "Ann", 99, changes, new Logger(GetType()), new ProgressMonitor("Upload", true)));
+                Assert.True(AddTfsLocalChangesCommand.UploadLocalChanges("http://tfs:8080/tfs", "Ann", reviewId, changes, new Logger(GetType()), new ProgressMonitor("Upload", true)));
+                Assert.Equal("1:d\n", Versions(reviewId, Material(reviewId).reviewSummaryFiles.Single()));
+                change.Dispose();
             }
         }
 

@@ -138,9 +138,9 @@ namespace RalneRex.Collaborator.VisualStudio.Controls.DeveloperPanel
             foreach (var item in this.DeveloperPanelItems)
             {
                 string currentPath = PathHelper.NormalizePath(item.FullFilePath, true);
-                // Suffix match on normalized paths; a short stored path such as "a.cs" also
-                // matches "dir/ba.cs". The first match in list order wins.
-                if (PathHelper.NormalizePath(neededString, true).EndsWith(currentPath))
+                // Suffix match on whole path segments of normalized paths; a short stored path such
+                // as "a.cs" matches "dir/a.cs" but not "dir/ba.cs". The first match in list order wins.
+                if (!String.IsNullOrEmpty(currentPath) && EndsWithPath(PathHelper.NormalizePath(neededString, true), currentPath))
                 {
                     developerItem = item;
                     return true;
@@ -167,7 +167,25 @@ namespace RalneRex.Collaborator.VisualStudio.Controls.DeveloperPanel
             {
                 normalizedPath2 = PathHelper.NormalizePath(reviewFileItem.FullPath, true);
             }
-            return normalizedPath1.EndsWith(normalizedPath2) || normalizedPath2.EndsWith(normalizedPath1);
+            if (String.IsNullOrEmpty(normalizedPath1) || String.IsNullOrEmpty(normalizedPath2))
+            {
+                return false;
+            }
+            return EndsWithPath(normalizedPath1, normalizedPath2) || EndsWithPath(normalizedPath2, normalizedPath1);
+        }
+
+        private static bool EndsWithPath(string path, string suffix)
+        {
+            if (!path.EndsWith(suffix))
+            {
+                return false;
+            }
+            if (path.Length == suffix.Length)
+            {
+                return true;
+            }
+            char previous = path[path.Length - suffix.Length - 1];
+            return previous == '/' || previous == '\\';
         }
 
         private void UpdateItems()

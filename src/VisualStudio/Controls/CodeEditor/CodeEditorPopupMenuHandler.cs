@@ -202,13 +202,13 @@ namespace RalneRex.Collaborator.VisualStudio.Controls.CodeEditor
             // leaves others untouched.
             switch (menuCommand.CommandID.ID)
             {
-                case 4162:
-                case 4163:
+                case VSCollaboratorConstants.codeEditor_collaborator_addDefect_id:
+                case VSCollaboratorConstants.codeEditor_collaborator_addComment_id:
                     {
                         menuCommand.Visible = found;
                         break;
                     }
-                case 4164:
+                case VSCollaboratorConstants.codeEditor_collaborator_openCollaboratorFile_id:
                     {
                         if (found)
                         {
@@ -223,7 +223,7 @@ namespace RalneRex.Collaborator.VisualStudio.Controls.CodeEditor
                         }
                         break;
                     }
-                case 4165:
+                case VSCollaboratorConstants.codeEditor_collaborator_openUserFile_id:
                     {
                         // Opening the solution file needs a non-user review file with an original
                         // path whose file name is in the solution list.

@@ -107,7 +107,7 @@ namespace RalneRex.Collaborator.ReviewSummaryEditor.Participants
         /// </summary>
         private static void OnActionsChanged(System.Windows.DependencyObject obj, System.Windows.DependencyPropertyChangedEventArgs args)
         {
-            Api.Log.ILogger log = (Api.Log.ILogger)new Api.Log.Logger(obj.GetType());
+            Api.Log.ILogger log = new Api.Log.Logger(obj.GetType());
             ParticipantActionsControl pac = (obj as ParticipantActionsControl);
             try
             {

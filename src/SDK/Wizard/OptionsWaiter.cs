@@ -24,7 +24,7 @@ namespace RalneRex.Collaborator.SDK.Wizard
 
 			// The page must get the events before it is shown, because showing it is modal and
 			// only the page signals them when it closes.
-			((BaseWaitableOptionsPage)CollaboratorPackage.Instance.GetDialogPage<T>()).SetEvents(_applyEvent, _cancelEvent);
+			CollaboratorPackage.Instance.GetDialogPage<T>().SetEvents(_applyEvent, _cancelEvent);
 			CollaboratorPackage.Instance.ShowOptionPage(typeof(T));
 
 			_backgroundWorker = new BackgroundWorker();

@@ -367,7 +367,7 @@ namespace RalneRex.Collaborator.VisualStudio.Options.Scm.Mercurial
 
 		private void RefreshCommonScmOptions()
 		{
-			CollaboratorPackage package = CollaboratorPackage.Instance as CollaboratorPackage;
+			CollaboratorPackage package = CollaboratorPackage.Instance;
 			OptionsScmPage page = package.GetDialogPage<OptionsScmPage>();
 			page.RefreshConfigurations();
 		}

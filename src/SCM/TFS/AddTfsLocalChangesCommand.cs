@@ -332,9 +332,9 @@ namespace RalneRex.Collaborator.SCM.TFS
          progressMonitor.ProgressText = c_progress_group_SendingFilesToTheServer;
          progressMonitor.StatusBarText = "";
 
-         var exceptions = await CommandExecutor.PostMultipartRequest(addFilesRequest, tempZipFilePath, progressMonitor).ConfigureAwait(false);
-         // The result is true only when the post returned at least one exception.
-         return exceptions.Count > 0;
+         var attachedFileDescriptors = await CommandExecutor.PostMultipartRequest(addFilesRequest, tempZipFilePath, progressMonitor).ConfigureAwait(false);
+         // The result is true only when the server attached at least one file.
+         return attachedFileDescriptors.Count > 0;
       }
    }
 }

@@ -48,39 +48,7 @@ namespace RalneRex.Collaborator.Commands
         {
             // Execute the request to add files to the review
             Task<bool> task = (new AddFilesCommand(reviewId, files, commitMessage)).ExecuteAsync(progressMonitor);
-            // This check catches a task that has already faulted by this point; a failure
-            // raised later in the upload is checked after the wait below.
-            if (task.Exception != null)
-            {
-                log.LogException(task.Exception);
-                log.ShowError(task.Exception.InnerException.Message);
-                return false;
-            }
-
-            // Polls every 250 ms instead of awaiting, so the caller is blocked until the upload
-            // completes or the user cancels.
-            while (!task.IsCompleted && !progressMonitor.HasCanceled)
-            {
-                System.Threading.Thread.Sleep(250);
-            }
-
-            if (progressMonitor.HasCanceled)
-            {
-                // Cancellation is passed on through the monitor's token source only after the user
-                // has cancelled, which lets the pending request stop.
-                progressMonitor.CancellationTokenSource.Cancel();
-                return false;
-            }
-
-            if (task.Exception != null)
-            {
-                log.LogException(task.Exception);
-                log.ShowError(task.Exception.InnerException.Message);
-                return false;
-            }
-
-            // True means the upload completed and the server returned a non-empty result.
-            return task.Status == TaskStatus.RanToCompletion && task.Result;
+            return WaitForUpload(task, log, progressMonitor);
         }
 
         public async override Task<bool> ExecuteAsync(IProgressMonitor progressMonitor)

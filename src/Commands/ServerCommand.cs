@@ -1,10 +1,12 @@
 using RalneRex.Collaborator.Api;
+using RalneRex.Collaborator.Api.Log;
 using RalneRex.Collaborator.SDK;
 using System;
 using System.Collections.Generic;
 using System.IO;
 using System.IO.Compression;
 using System.Security.Cryptography;
+using System.Threading.Tasks;
 namespace RalneRex.Collaborator.Commands
 {
     /// <summary>
@@ -73,6 +75,45 @@ namespace RalneRex.Collaborator.Commands
                     storeZipArchive.CreateEntry(md5);
                 }
             }
+        }
+
+        /// <summary>
+        /// Polls every 250 ms instead of awaiting, so the caller is blocked until the upload
+        /// completes or the user cancels. True means the upload completed and reported success;
+        /// a failure is logged and shown.
+        /// </summary>
+        protected static bool WaitForUpload(Task<bool> task, ILogger log, IProgressMonitor progressMonitor)
+        {
+            // This check catches a task that has already faulted by this point; a failure raised
+            // later in the upload is checked after the wait below.
+            if (task.Exception != null)
+            {
+                log.LogException(task.Exception);
+                log.ShowError(task.Exception.InnerException.Message);
+                return false;
+            }
+
+            while (!task.IsCompleted && !progressMonitor.HasCanceled)
+            {
+                System.Threading.Thread.Sleep(250);
+            }
+
+            if (progressMonitor.HasCanceled)
+            {
+                // Cancellation is passed on through the monitor's token source only after the user
+                // has cancelled, which lets the pending request stop.
+                progressMonitor.CancellationTokenSource.Cancel();
+                return false;
+            }
+
+            if (task.Exception != null)
+            {
+                log.LogException(task.Exception);
+                log.ShowError(task.Exception.InnerException.Message);
+                return false;
+            }
+
+            return task.Status == TaskStatus.RanToCompletion && task.Result;
         }
 
         protected string GetTempZipArchiveName()

@@ -129,35 +129,8 @@ namespace RalneRex.Collaborator.SCM.TFS
         /// <returns>False if the upload failed or was cancelled</returns>
         public static bool UploadChangesets(int reviewId, List<ChangesetInfo> changesets, ILogger log, IProgressMonitor progressMonitor)
         {
-            // This check catches a task that has already faulted by this point; a failure raised
-            // later in the upload is checked after the wait below.
             Task<bool> backgroundTask = new AddChangesetsCommand(reviewId, changesets).ExecuteAsync(progressMonitor);
-            if (backgroundTask.Exception != null)
-            {
-                log.LogException(backgroundTask.Exception);
-                log.ShowError(backgroundTask.Exception.InnerException.Message);
-                return false;
-            }
-
-            // wait for the task to finish
-            while (!backgroundTask.IsCompleted && !progressMonitor.HasCanceled)
-            {
-                System.Threading.Thread.Sleep(250);
-            }
-
-            if (progressMonitor.HasCanceled)
-            {
-                // signal the cancellation for this HTTP request
-                progressMonitor.CancellationTokenSource.Cancel();
-                return false;
-            }
-            if (backgroundTask.Exception != null)
-            {
-                log.LogException(backgroundTask.Exception);
-                log.ShowError(backgroundTask.Exception.InnerException.Message);
-                return false;
-            }
-            return !backgroundTask.IsCanceled && backgroundTask.Result;
+            return WaitForUpload(backgroundTask, log, progressMonitor);
         }
 
         /// <summary>

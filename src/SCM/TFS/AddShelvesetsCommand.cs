@@ -94,34 +94,8 @@ namespace RalneRex.Collaborator.SCM.TFS
         /// <returns></returns>
         public static bool UploadShelvesets(int reviewId, List<ShelvesetInfo> shelvesets, ILogger log, IProgressMonitor progressMonitor)
         {
-            // A true return means the background upload completed and reported success.
             Task<bool> backgroundTask = new AddShelvesetsCommand(reviewId, shelvesets).ExecuteAsync(progressMonitor);
-            if (backgroundTask.Exception != null)
-            {
-                log.LogException(backgroundTask.Exception);
-                log.ShowError(backgroundTask.Exception.InnerException.Message);
-                return false;
-            }
-
-            // wait for the task to finish
-            while (!backgroundTask.IsCompleted && !progressMonitor.HasCanceled)
-            {
-                System.Threading.Thread.Sleep(250);
-            }
-
-            if (progressMonitor.HasCanceled)
-            {
-                // signal the cancellation for this HTTP request
-                progressMonitor.CancellationTokenSource.Cancel();
-                return false;
-            }
-            if (backgroundTask.Exception != null)
-            {
-                log.LogException(backgroundTask.Exception);
-                log.ShowError(backgroundTask.Exception.InnerException.Message);
-                return false;
-            }
-            return !backgroundTask.IsCanceled && backgroundTask.Result;
+            return WaitForUpload(backgroundTask, log, progressMonitor);
         }
 
         /// <summary>

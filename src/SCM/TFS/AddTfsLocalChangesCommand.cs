@@ -108,34 +108,7 @@ namespace RalneRex.Collaborator.SCM.TFS
          // until the task finishes or the user cancels.
          AddTfsLocalChangesCommand cmd = new AddTfsLocalChangesCommand(serverUrl, authorName, reviewId, localChanges);
          Task<Boolean> task = cmd.ExecuteAsync(progressMonitor);
-
-         // handle exception
-         if (task.Exception != null)
-         {
-            log.LogException(task.Exception);
-            log.ShowError(task.Exception.InnerException.Message);
-            return false;
-         }
-
-         while (!task.IsCompleted && !progressMonitor.HasCanceled)
-         {
-            System.Threading.Thread.Sleep(250);
-         }
-         // Cancellation is forwarded through the monitor's token source so the running upload can
-         // stop.
-         if (progressMonitor.HasCanceled)
-         {
-            progressMonitor.CancellationTokenSource.Cancel();
-            return false;
-         }
-         if (task.IsFaulted)
-         {
-            log.LogException(task.Exception);
-            log.ShowError(task.Exception.InnerException.Message);
-            return false;
-         }
-         // The task's own Boolean result decides the outcome; a cancelled task counts as failure.
-         return task.Status == TaskStatus.RanToCompletion && task.Result;
+         return WaitForUpload(task, log, progressMonitor);
       }
 
       /// <summary>

@@ -192,7 +192,7 @@ namespace RalneRex.Collaborator.ReviewSummaryEditor.Participants
 					// email settings
 
 					ParticipantName = participantInfo.displayName,
-					Email = userInfo == null ? (participantInfo.user == null ? null : ((UserInfo)participantInfo.user).email) : userInfo.email,
+					Email = userInfo == null ? ((UserInfo)participantInfo.user)?.email : userInfo.email,
 				};
 
 				// email button

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Linq;
-using System.Windows;
 
 using RalneRex.Collaborator.Api;
 using RalneRex.Collaborator.Api.Json.Review;
@@ -12,7 +11,6 @@ using RalneRex.Collaborator.Api.Json.ReviewService;
 using RalneRex.Collaborator.SDK;
 using RalneRex.Collaborator.ReviewSummaryEditor.ChecklistCustomFields;
 using RalneRex.Collaborator.VisualStudio.Utils;
-using Action = System.Action;
 
 namespace RalneRex.Collaborator.ReviewSummaryEditor.ParticipantCustomFields
 {

@@ -235,8 +235,9 @@ namespace RalneRex.Collaborator.ReviewSummaryEditor.ChecklistCustomFields
         #region Update
 
         /// <summary>
-        /// Both values are read on the calling thread. Update reads the server fields off the UI
-        /// thread and decides on rebuilding the items on the dispatcher.
+        /// Both values are read on the calling thread, which is the UI thread for
+        /// OnSelectedItemChanged. Update instead reads the server fields off the UI thread and
+        /// decides on rebuilding the items on the dispatcher.
         /// </summary>
         protected UpdateParams GetUpdateParams()
         {

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.ComponentModel;
 using System.Drawing;
 using System.IO;
 using System.Linq;
@@ -95,6 +96,13 @@ namespace CollaboratorVSExtension.Tests
                 Assert.True(Server.Instance.Connected);
                 Assert.Equal("alice", Server.Instance.SessionInfo.UserName);
                 Assert.Equal(server.Url, page.GetSelectedEndpoint());
+
+                // The page saves its properties as their converters write them.
+                TypeConverter saving = TypeDescriptor.GetProperties(typeof(OptionsConnectionPage))["ProxyPassword"].Converter;
+                string saved = saving.ConvertToInvariantString("proxy secret");
+                Assert.DoesNotContain("proxy secret", saved);
+                Assert.Equal("proxy secret", saving.ConvertFromInvariantString(saved));
+                Assert.Equal("saved in plain text", saving.ConvertFromInvariantString("saved in plain text"));
             }
         }
 

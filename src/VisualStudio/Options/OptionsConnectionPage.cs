@@ -1,8 +1,11 @@
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
+using System.Globalization;
 using System.Linq;
 using System.Runtime.InteropServices;
+using System.Security.Cryptography;
+using System.Text;
 
 using Microsoft.VisualStudio.Shell;
 using RalneRex.Collaborator.Api;
@@ -115,6 +118,7 @@ namespace RalneRex.Collaborator.VisualStudio.Options
         /// <summary>
         /// Password used to connect to Collaborator server
         /// </summary>
+        [TypeConverter(typeof(ProtectedPasswordConverter))]
         public string UserPassword { get; set; }
         #endregion Server credentials
 
@@ -142,6 +146,7 @@ namespace RalneRex.Collaborator.VisualStudio.Options
         /// <summary>
         /// Password used to connect to proxy server
         /// </summary>
+        [TypeConverter(typeof(ProtectedPasswordConverter))]
         public string ProxyPassword { get; set; }
         #endregion Proxy credentials
 
@@ -245,5 +250,32 @@ namespace RalneRex.Collaborator.VisualStudio.Options
         }
         #endregion Endpoints
         #endregion IConnectionOptions implementation
+
+        /// <summary>
+        /// The page saves and loads its properties as strings through their converters: a password
+        /// is saved encrypted for the current Windows user, and one saved before in plain text is
+        /// read as it is.
+        /// </summary>
+        private class ProtectedPasswordConverter : StringConverter
+        {
+            public override object ConvertTo(ITypeDescriptorContext context, CultureInfo culture, object value, Type destinationType)
+            {
+                if (destinationType != typeof(string) || String.IsNullOrEmpty(value as string))
+                    return base.ConvertTo(context, culture, value, destinationType);
+                return Convert.ToBase64String(ProtectedData.Protect(Encoding.UTF8.GetBytes((string)value), null, DataProtectionScope.CurrentUser));
+            }
+
+            public override object ConvertFrom(ITypeDescriptorContext context, CultureInfo culture, object value)
+            {
+                try
+                {
+                    return Encoding.UTF8.GetString(ProtectedData.Unprotect(Convert.FromBase64String((string)value), null, DataProtectionScope.CurrentUser));
+                }
+                catch (Exception e) when (e is FormatException || e is CryptographicException)
+                {
+                    return base.ConvertFrom(context, culture, value);
+                }
+            }
+        }
     }
 }

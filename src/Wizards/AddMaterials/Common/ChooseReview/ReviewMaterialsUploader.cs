@@ -5,6 +5,7 @@ using RalneRex.Collaborator.Api.Json.Review;
 using RalneRex.Collaborator.Api;
 using System;
 using RalneRex.Collaborator.Api.SCM.RTC;
+using RalneRex.Collaborator.VisualStudio.Utils;
 using CollectionExtensions = System.Linq.Enumerable;
 using RalneRex.Collaborator.Wizards.AddMaterials.Scm;
 
@@ -210,12 +211,14 @@ namespace RalneRex.Collaborator.Wizards.AddMaterials.Common.ChooseReview
 
       /// <summary>
       /// Builds the command-line arguments that pass the repository URI and credentials to the
-      /// changelist command, e.g. "--rtc-repository-uri U --rtc-username N --rtc-password P".
+      /// changelist command, e.g. "--rtc-repository-uri U --rtc-username N --rtc-password P". The
+      /// user name and password are quoted as for the login command, so one with a space stays one
+      /// argument.
       /// </summary>
       private string GetRtcConnectionParameters(RalneRex.Collaborator.Wizards.AddMaterials.Scm.Rtc.IRtcData rtcData)
       {
          return string.Format("--rtc-repository-uri {0} --rtc-username {1} --rtc-password {2}",
-          rtcData.TeamRepositoryURI, rtcData.Username, rtcData.Password);
+          rtcData.TeamRepositoryURI, VSHelperUtils.NormilizePassword(rtcData.Username), VSHelperUtils.NormilizePassword(rtcData.Password));
       }
 
       /// <summary>

@@ -110,6 +110,7 @@ namespace CollaboratorVSExtension.Tests
                 Assert.False(AddTfsLocalChangesCommand.UploadLocalChanges("http://tfs:8080/tfs", "Ann", 99, changes, new Logger(GetType()), new ProgressMonitor("Upload", true)));
                 Assert.True(AddTfsLocalChangesCommand.UploadLocalChanges("http://tfs:8080/tfs", "Ann", reviewId, changes, new Logger(GetType()), new ProgressMonitor("Upload", true)));
                 Assert.Equal("1:d\n", Versions(reviewId, Material(reviewId).reviewSummaryFiles.Single()));
+                Assert.Equal("Local files", Server.Instance.ReviewService.GetReviewSummary(reviewId, true).scmMaterials.Single().displayName);
                 change.Dispose();
             }
         }

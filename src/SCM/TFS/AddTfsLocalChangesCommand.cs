@@ -152,9 +152,9 @@ namespace RalneRex.Collaborator.SCM.TFS
          commitDescription.commitInfo.date = RalneRex.Collaborator.Api.ApiUtils.GetJsonSafeDateTime(DateTime.Now);
          commitDescription.commitInfo.author = _authorName;
          commitDescription.commitInfo.hostGuid = SessionInfo.ClientGuid;
-         // The changelist itself is marked non-local, while each base version below is marked
-         // local.
-         commitDescription.commitInfo.local = false;
+         // The pending changes are not committed, so the changelist is marked local, while each
+         // base version below, already committed, is not.
+         commitDescription.commitInfo.local = true;
 
          return commitDescription;
       }
@@ -209,7 +209,7 @@ namespace RalneRex.Collaborator.SCM.TFS
             commitInfo = new CommitInfo
             {
                hostGuid = SessionInfo.ClientGuid,
-               local = true,
+               local = false,
                comment = c_msg_pending_changes_description,
                date = RalneRex.Collaborator.Api.ApiUtils.GetJsonSafeDateTime(DateTime.Now),
                author = _authorName

@@ -116,7 +116,8 @@ namespace RalneRex.Collaborator.VisualStudio.Utils
 
         /// <summary>
         /// Walks the item tree depth-first and appends each file-kind item's first file name.
-        /// Folders are recursed into but not added.
+        /// Folders are recursed into but not added; a solution folder's project is added and
+        /// recursed into.
         /// </summary>
         private static void GetProjectItemsFileNames(ProjectItem parentProjectItem, List<string> fileNames)
         {
@@ -126,7 +127,13 @@ namespace RalneRex.Collaborator.VisualStudio.Utils
             if (!String.IsNullOrEmpty(fileName))
                 fileNames.Add(fileName);
 
-            ProjectItems childProjectItems = parentProjectItem.ProjectItems;
+            // A project inside a solution folder is an item of the folder: its file and items
+            // come from the project itself.
+            Project subProject = parentProjectItem.SubProject;
+            if (subProject != null)
+                fileNames.Add(subProject.FileName);
+
+            ProjectItems childProjectItems = subProject != null ? subProject.ProjectItems : parentProjectItem.ProjectItems;
             if (childProjectItems == null)
                 return;
 
